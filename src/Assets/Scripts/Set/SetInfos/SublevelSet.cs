@@ -1,0 +1,9 @@
+namespace GameLogic
+{
+	public class SublevelSet : SetInfo1<SublevelSet>
+	{
+		public SublevelSet() : base(8, 1) { }
+
+		public SublevelSet(int count) : base(count, 1) { }
+	}
+}

@@ -1,0 +1,17 @@
+namespace GameLogic
+{
+	public class EventSystemSingleton
+	{
+		public ButtonGui OverButtonGui { get; private set; }
+
+		public void OnButtonStartOver(ButtonGui buttonGui)
+		{
+			OverButtonGui = buttonGui;
+		}
+
+		public void OnButtonEndOver(ButtonGui buttonGui)
+		{
+			OverButtonGui = null;
+		}
+	}
+}
