@@ -39,11 +39,13 @@ namespace GameLogic
 				return;
 			}
 			var text = logType + ": " + ToString(log);
+			Debug.Log(text);
 		}
 
 		public void Error(params object[] log)
 		{
 			var text = ToString(log);
+			Debug.LogError(text);
 		}
 
 		private string ToString(params object[] log)

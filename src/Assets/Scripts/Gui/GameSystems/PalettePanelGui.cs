@@ -66,7 +66,7 @@ namespace GameLogic
 
 		private void RefreshButtonColor(Index1<PaletteSlot> index1)
 		{
-			SetButton.SetImageColor(PaletteData.GetColor(index1));
+			ColorButton.Get(index1).SetImageColor(PaletteData.GetColor(index1));
 		}
 
 		public void OnSetColorButtonClick()

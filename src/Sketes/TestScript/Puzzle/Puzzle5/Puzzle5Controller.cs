@@ -145,6 +145,8 @@ namespace GameLogic {
 						Drag=true;
 						DragDirection=Puzzle5Progress.DragDirectionType.None;
 						DragedTile=selectedTile;
+						Shift=new IndexDelta2<RealCoord> (0,0);
+						PositionDelta=Vector3.zero;
 						TileStart=selectedTile.CurrentPosition;
                         Vector3 mousePosition = GridManager.GetMousePosition(Camera, 0.5f);
 						Vector3 puzzlePosition = selectedTile.CurrentPosition;

@@ -135,6 +135,7 @@ namespace GameLogic
 
 		public void Set(SublevelStateType stateType, int starCount, SublevelType type, LevelNumber levelNumber)
 		{
+			LevelNumber = levelNumber;
 			SublevelType = type;
 
 			Frame1.SetActive (type == SublevelType.Main);

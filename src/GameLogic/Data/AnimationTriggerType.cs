@@ -1,0 +1,9 @@
+namespace GameLogic
+{
+	public enum AnimationTriggerType
+	{
+		Show,
+		ShowInstantly,
+		Hide,
+	}
+}

@@ -1,0 +1,9 @@
+namespace GameLogic
+{
+	public enum ExplosionType
+	{
+		PuzleWaveRed,
+		Explosion1,
+		Sparcle,
+	}
+}

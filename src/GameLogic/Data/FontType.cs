@@ -1,0 +1,9 @@
+namespace GameLogic
+{
+	public enum FontType
+	{
+		TextSmall,
+		TextMedium,
+		Number,
+	}
+}

@@ -1,0 +1,8 @@
+namespace GameLogic
+{
+	// the levels of the database (LevelTable.Index)
+	public class LevelSet : SetInfo1<LevelSet>
+	{
+		public LevelSet() : base(3, 1) { }
+	}
+}

@@ -1,0 +1,8 @@
+namespace GameLogic
+{
+	public enum LineType
+	{
+		Row,
+		Column,
+	}
+}

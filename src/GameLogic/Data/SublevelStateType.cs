@@ -1,0 +1,9 @@
+namespace GameLogic
+{
+	public enum SublevelStateType
+	{
+		Locked,
+		Unlocked,
+		Completed,
+	}
+}

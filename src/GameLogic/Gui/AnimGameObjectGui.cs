@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace GameLogic
+{
+	public class AnimGameObjectGui : GameObjectGui
+	{
+		private readonly Animator Animator;
+
+		public AnimGameObjectGui(GameObject gameObject)
+			: base(gameObject)
+		{
+			Animator = RenderHelper.GetComponentRelyable<Animator>(gameObject);
+			// hidden until its Show animation
+			SetActive(false);
+		}
+
+		public virtual void Show()
+		{
+			Play(AnimationTriggerType.Show);
+		}
+
+		public virtual void Hide()
+		{
+			Play(AnimationTriggerType.Hide);
+		}
+
+		public void Play(AnimationTriggerType type)
+		{
+			SetActive(type != AnimationTriggerType.Hide);
+			AnimatorHelper.SetTrigger(Animator, type);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace GameLogic
+{
+	public enum LogMessageType
+	{
+		Test,
+		StateMachine,
+		GameplayCore,
+		WebManager,
+	}
+}

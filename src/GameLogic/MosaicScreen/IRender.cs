@@ -1,0 +1,9 @@
+namespace GameLogic
+{
+	public interface IRender
+	{
+		bool Destroyed { get; }
+
+		void Destroy();
+	}
+}

@@ -1,0 +1,138 @@
+using UnityEngine;
+using Utils;
+
+namespace GameLogic
+{
+    // What PuzzleState needs of any puzzle's controller.
+    public interface IPuzzleController : PuzzleTopRightPanelGui.IListener, PuzzleTopLeftPanelGui.IListener, PuzzleHelpPanelGui.IListener, PuzzleWinPanelGui.IListener {
+        void OnUpdate(float elapse);
+        void RefreshLocalization();
+        void Destroy();
+    }
+
+    public abstract class PuzzleController<TStartSettings, TProgress, TGridManager, TFxController> : IPuzzleController
+        where TStartSettings : StartSettings
+        where TProgress : PuzzleProgress<TStartSettings>
+        where TGridManager : class, IPuzzleGridManager
+        where TFxController : PuzzleFxController<TGridManager> {
+
+        protected readonly LevelNumber LevelNumber;
+        protected readonly StateMachineData StateMachineData;
+        protected readonly IStateMachine StateMachine;
+        protected readonly Camera Camera;
+        protected readonly TProgress Progress;
+        protected readonly TGridManager GridManager;
+        protected readonly TFxController FxController;
+
+        readonly PuzzlePanelGui PuzzlePanelGui;
+        readonly PuzzleTopRightPanelGui PuzzleTopRightPanelGui;
+        readonly PuzzleTopLeftPanelGui PuzzleTopLeftPanelGui;
+        readonly PuzzleHelpPanelGui PuzzleHelpPanelGui;
+        readonly PuzzleCompletedPanelGui PuzzleCompletedPanelGui;
+        readonly PuzzleWinPanelGui PuzzleWinPanelGui;
+        readonly ZtmlPanelGui ZtmlPanelGui;
+
+        bool HelpShowed;
+        bool Won;
+
+        protected PuzzleController(LevelNumber levelNumber, TStartSettings startSettings, PuzzlePanelGui puzzlePanelGui, PuzzleTopRightPanelGui puzzleTopRightPanelGui,
+            PuzzleTopLeftPanelGui puzzleTopLeftPanelGui, PuzzleHelpPanelGui puzzleHelpPanelGui, PuzzleCompletedPanelGui puzzleCompletedPanelGui,
+            PuzzleWinPanelGui puzzleWinPanelGui, ZtmlPanelGui ztmlPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) {
+            LevelNumber = levelNumber;
+            PuzzlePanelGui = puzzlePanelGui;
+            PuzzleTopRightPanelGui = puzzleTopRightPanelGui;
+            PuzzleTopLeftPanelGui = puzzleTopLeftPanelGui;
+            PuzzleHelpPanelGui = puzzleHelpPanelGui;
+            PuzzleCompletedPanelGui = puzzleCompletedPanelGui;
+            PuzzleWinPanelGui = puzzleWinPanelGui;
+            ZtmlPanelGui = ztmlPanelGui;
+            StateMachineData = stateMachineData;
+            StateMachine = stateMachine;
+            Camera = Camera.main;
+
+            Progress = ConstructPuzzleProgress(new System.Random(), startSettings);
+            GridManager = ConstructGridManager(Progress);
+            FxController = ConstructPuzzleFxController(GridManager);
+
+            PuzzlePanelGui.Show(levelNumber);
+            PuzzleTopRightPanelGui.SetActive(true);
+            PuzzleTopLeftPanelGui.SetActive(true);
+        }
+
+        protected abstract TProgress ConstructPuzzleProgress(System.Random random, TStartSettings startSettings);
+
+        protected abstract TGridManager ConstructGridManager(TProgress progress);
+
+        protected abstract TFxController ConstructPuzzleFxController(TGridManager gridManager);
+
+        protected abstract string GetPuzzleDesription();
+
+        protected virtual void OnWin() {
+        }
+
+        // Moves are made while the puzzle is unsolved and no panel covers it.
+        protected bool Enable {
+            get { return !Progress.Completed && !HelpShowed && StateMachine.IsStateFocused(); }
+        }
+
+        public void RefreshLocalization() {
+            PuzzleHelpPanelGui.SetDescription(GetPuzzleDesription());
+        }
+
+        public virtual void OnUpdate(float elapse) {
+            GridManager.OnUpdate(elapse);
+            FxController.OnUpdate(elapse);
+
+            PuzzleHelpPanelGui.OnUpdate(elapse);
+            PuzzleCompletedPanelGui.OnUpdate(elapse);
+            PuzzleWinPanelGui.OnUpdate(elapse);
+            ZtmlPanelGui.OnUpdate(elapse);
+
+            if (!Won && Progress.Completed && !FxController.InProcess()) {
+                Won = true;
+                OnWin();
+                Win();
+            }
+        }
+
+        // The sublevel is completed in the profile (with the money once); the win panel leads back to the level menu.
+        void Win() {
+            ProfileManager profileManager = StateMachineData.ProfileManager;
+            int money = profileManager.ExistMoneyReward(LevelNumber) ? StateMachineData.DataBase.GetLevelMoney(LevelNumber) : 0;
+            profileManager.CompleteSublevel(LevelNumber, 3);
+            PuzzleCompletedPanelGui.Show(LevelNumber.Level);
+            PuzzleWinPanelGui.Show(money);
+            ZtmlPanelGui.SetVisible(true, false);
+        }
+
+        public void Destroy() {
+            GridManager.Destroy();
+            PuzzlePanelGui.Hide();
+            PuzzleTopRightPanelGui.SetActive(false);
+            PuzzleTopLeftPanelGui.SetActive(false);
+        }
+
+        public void OnPuzzleCloseButtonClick() {
+            GameplayHelper.SetLevelMenuState(StateMachine, StateMachineData.ProfileManager);
+        }
+
+        public void OnPuzzleHelpButtonClick() {
+            if (!Won) {
+                HelpShowed = true;
+                PuzzleHelpPanelGui.SetDescription(GetPuzzleDesription());
+                PuzzleHelpPanelGui.SetVisible(true);
+                ZtmlPanelGui.SetVisible(true, false);
+            }
+        }
+
+        public void OnPuzzleHelpOkButtonClick() {
+            HelpShowed = false;
+            PuzzleHelpPanelGui.SetVisible(false);
+            ZtmlPanelGui.SetVisible(false, false);
+        }
+
+        public void OnPuzzleWinOkButtonClick() {
+            GameplayHelper.SetLevelMenuState(StateMachine, StateMachineData.ProfileManager);
+        }
+    }
+}

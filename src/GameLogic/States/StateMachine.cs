@@ -1,0 +1,171 @@
+using System;
+using DataBaseLib;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace GameLogic
+{
+	// runs the current state, switches states, and owns what all states share: the dialogue and tooltip panels, music, language
+	public class StateMachine : IStateMachine
+	{
+		private readonly StateMachineData StateMachineData;
+		private readonly DialoguePanelGui DialoguePanelGui;
+		private readonly TooltipPanelGui TooltipPanelGui;
+		private State State;
+		private Func<State> NextState;
+		private string NextSceneName;
+		private MusicType NextMusicType;
+
+		public StateMachine(StateMachineData stateMachineData)
+		{
+			StateMachineData = stateMachineData;
+			DialoguePanelGui = DialoguePanelGui.Find();
+			TooltipPanelGui = TooltipPanelGui.Find();
+		}
+
+		public void SetMainMenuState()
+		{
+			SetState("MainMenu", MusicType.Menu, () => new MainMenuState(StateMachineData, this));
+		}
+
+		public void SetLevelMenuState()
+		{
+			SetState("LevelMenu", MusicType.Menu, () => new LevelMenuState(StateMachineData, this));
+		}
+
+		public void SetMosaicState(LevelNumber levelNumber, IMosaicProfileManager profileManager)
+		{
+			SetState("Mosaic", MusicType.Game, () => new MosaicState(StateMachineData, this, levelNumber, profileManager));
+		}
+
+		public void SetPuzzleState(LevelNumber levelNumber)
+		{
+			SetState("Puzzle", MusicType.Game, () => new PuzzleState(StateMachineData, this, levelNumber));
+		}
+
+		public void SetStoreState()
+		{
+			SetState("Store", MusicType.Menu, () => new StoreState(StateMachineData, this));
+		}
+
+		public void SetEditorState()
+		{
+			SetState("Editor", MusicType.Menu, () => new EditorState(StateMachineData, this));
+		}
+
+		// each state has its scene; as in a scene load, the new state starts with the next frame
+		private void SetState(string sceneName, MusicType musicType, Func<State> createState)
+		{
+			NextSceneName = sceneName;
+			NextMusicType = musicType;
+			NextState = createState;
+		}
+
+		private void EnterNextState()
+		{
+			var createState = NextState;
+			NextState = null;
+			var closeButtonAnimation = AnimationTriggerType.Show;
+			if (State != null)
+			{
+				State.OnExit(true, true, true);
+				SceneManager.LoadScene(NextSceneName);
+				closeButtonAnimation = AnimationTriggerType.ShowInstantly;
+			}
+			DialoguePanelGui.SetVisible(false, true);
+			TooltipPanelGui.SetVisible(false, true);
+			State = createState();
+			StateMachineData.LogMessager.Log(LogMessageType.StateMachine, "enter", State.GetType().Name);
+			StateMachineData.SoundManager.PlayMusic(NextMusicType);
+			RefreshLocalization();
+			State.OnEnter(closeButtonAnimation, closeButtonAnimation, closeButtonAnimation);
+		}
+
+		public void OnUpdate(float elapse)
+		{
+			StateMachineData.LogMessager.NewFrame();
+			if (NextState != null)
+				EnterNextState();
+			RefreshLanguage();
+			State.OnUpdate(elapse);
+			var blackZtmlPanelGui = State.GetBlackZtmlPanelGui();
+			if (blackZtmlPanelGui != null)
+			{
+				blackZtmlPanelGui.SetVisible(DialoguePanelGui.Visible, false);
+				blackZtmlPanelGui.OnUpdate(elapse);
+			}
+			DialoguePanelGui.OnUpdate(elapse);
+			TooltipPanelGui.OnUpdate(elapse);
+			// the engine reports the mouse over scene buttons (OnMouseOver) before Update
+			StateMachineData.FocusManager.OnFrameEnd();
+			StateMachineData.FocusManager.OnFrameStart();
+			StateMachineData.SoundManager.OnUpdate(elapse);
+			StateMachineData.WebManager.OnUpdate();
+			StateMachineData.LogMessager.OnUpdate();
+		}
+
+		public void OnGui()
+		{
+			State.OnGui();
+			StateMachineData.CheatManager.OnGui(State);
+		}
+
+		public void OnApplicationQuit()
+		{
+			StateMachineData.LogMessager.OnApplicationQuit();
+		}
+
+		public void ShowDialoguePanel(string text, Action onOk)
+		{
+			ShowDialoguePanel(text, onOk, null);
+		}
+
+		public void ShowDialoguePanel(string text, Action onOk, Action onCancel)
+		{
+			HideTooltipPanel();
+			DialoguePanelGui.Show(text, onOk, onCancel);
+		}
+
+		public bool IsStateFocused()
+		{
+			return !DialoguePanelGui.Visible && NextState == null;
+		}
+
+		public void SwitchLanguage(string languageId)
+		{
+			StateMachineData.Data.SwitchLanguage(languageId);
+			RefreshLanguage();
+		}
+
+		// the texts may be switched through StateMachineData.Data too: keep the choice and refresh the screen
+		private void RefreshLanguage()
+		{
+			var languageId = StateMachineData.DataBase.LanguageId;
+			if (StateMachineData.SettingsManager.LanguageId.Value == languageId)
+				return;
+			StateMachineData.SettingsManager.LanguageId.Value = languageId;
+			RefreshLocalization();
+		}
+
+		private void RefreshLocalization()
+		{
+			DialoguePanelGui.RefreshLocalization(StateMachineData);
+			State.RefreshLocalization();
+		}
+
+		public string GetLocalizedText(LocalizedTextType type)
+		{
+			return StateMachineData.GetLocalizedText(type);
+		}
+
+		public void ShowTooltipPanel(string text, Vector3 position)
+		{
+			TooltipPanelGui.Show(text, position);
+		}
+
+		public void HideTooltipPanel()
+		{
+			TooltipPanelGui.Hide();
+		}
+	}
+}
