@@ -65,5 +65,10 @@ namespace DataBaseLib
 		QuestionGoodResult,
 		QuestionBadResult,
 		PuzzleDescription4,
+		Greeting,
+		ProfileNameEmpty,
+		ProfileNameExist,
+		StoreDescription,
+		PuzzleDescription6,
 	}
 }

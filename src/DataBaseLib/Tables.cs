@@ -13,7 +13,7 @@ namespace DataBaseLib
 		public int MoneyMain;
 		public int MoneyBonus;
 		public int MoneyPuzzle;
-		[JsonIgnore] public List<QuestionTable> QuestionTableList = new List<QuestionTable>();
+		[JsonIgnore] internal List<QuestionTable> QuestionTableList = new List<QuestionTable>();
 
 		public IEnumerable<QuestionTable> GetQuestionTableList()
 		{

@@ -170,22 +170,20 @@ namespace Utils
 
 	public static class FilePathHelper
 	{
-		/// <summary>Splits at the first separator; false (s, "") when there is none.</summary>
-		public static bool SplitLeft(string s, char separator, ref string left, ref string right)
+		/// <summary>Splits at the first separator; (s, "") when there is none.</summary>
+		public static void SplitLeft(string s, char separator, ref string left, ref string right)
 		{
 			var i = s.IndexOf(separator);
 			left = i < 0 ? s : s.Substring(0, i);
 			right = i < 0 ? string.Empty : s.Substring(i + 1);
-			return i >= 0;
 		}
 
-		/// <summary>Splits at the last separator; false ("", s) when there is none.</summary>
-		public static bool SplitRight(string s, char separator, out string left, out string right)
+		/// <summary>Splits at the last separator; ("", s) when there is none.</summary>
+		public static void SplitRight(string s, char separator, out string left, out string right)
 		{
 			var i = s.LastIndexOf(separator);
 			left = i < 0 ? string.Empty : s.Substring(0, i);
 			right = s.Substring(i + 1);
-			return i >= 0;
 		}
 
 		public static string GetFileName(string path)

@@ -13,22 +13,11 @@ namespace UnityEngine
 		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; set; } = 1;
-		public int height { get; set; } = 1;
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
-	public class Sprite : Object
-	{
-		public Texture2D texture { get; set; } = new Texture2D(1, 1);
-		public Rect rect => new Rect(0, 0, texture.width, texture.height);
-	}
+	public class Sprite : Object { }
 
 	// A placeholder font: it has no glyph table, so it reports every character as present.
 	public class Font : Object
@@ -41,20 +30,12 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) => new Shader { name = name };
-	}
 
 	public class Material : Object
 	{
 		private readonly Dictionary<string, Color> Colors = new Dictionary<string, Color>();
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { name = source.name; shader = source.shader; Colors = new Dictionary<string, Color>(source.Colors); mainTexture = source.mainTexture; mainTextureScale = source.mainTextureScale; mainTextureOffset = source.mainTextureOffset; }
-		public Shader shader { get; set; }
 		public void SetColor(string propertyName, Color value) => Colors[propertyName] = value;
 		public Color GetColor(string propertyName) => Colors.TryGetValue(propertyName, out var c) ? c : Color.white;
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		public Vector2 mainTextureOffset { get; set; }
@@ -92,8 +73,6 @@ namespace UnityEngine
 			{
 				var name = path.Split('/').Last();
 				asset = type == typeof(GameObject) ? new GameObject(name, true)
-					: type == typeof(Material) ? new Material((Shader)null)
-					: type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(1, 1)
 					: (Object)Activator.CreateInstance(type, true);
 				asset.name = name;
 				if (asset is AudioClip clip && path.ToLowerInvariant().Contains("music"))
@@ -119,13 +98,9 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		private Material Shared;
-		[NonSerialized] private Material Own;
+		[NonSerialized] private Material Material; // each renderer, clones too, has its own
 		public bool enabled { get; set; } = true;
-		public Material sharedMaterial { get => Shared ??= new Material((Shader)null); set => Shared = value; }
-		// As in Unity, the renderer's own copy of its shared material.
-		public Material material { get => Own ??= new Material(sharedMaterial); set => Own = Shared = value; }
-		public int sortingOrder { get; set; }
+		public Material material { get => Material ??= new Material(); set => Material = value; }
 	}
 
 	public class SpriteRenderer : Renderer
@@ -133,15 +108,9 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Vector2 size { get; set; } = Vector2.one;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
-	public class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-		public void Clear() { }
-	}
+	public class TrailRenderer : Renderer { }
 
 	public class AudioSource : Behaviour
 	{
@@ -149,8 +118,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public bool mute { get; set; }
 		public bool isPlaying => Engine.PlayingAudio.Contains(this);
 
 		// Plays for the clip's length of game time (Engine.Frame counts it down).
@@ -163,22 +130,15 @@ namespace UnityEngine
 				Engine.PlayingAudio.Add(this);
 		}
 
-		public void PlayOneShot(AudioClip oneShot) { clip ??= oneShot; Play(); }
 		public void Stop() => Engine.PlayingAudio.Remove(this);
 		internal override void MarkDestroyed() { base.MarkDestroyed(); Stop(); }
 	}
 
-	// Records the triggers and parameters it is given; no animation runs.
+	// Records the triggers it is given, in order; no animation runs.
 	public class Animator : Behaviour
 	{
 		public readonly List<string> Triggers = new List<string>();
-		public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
 		public void SetTrigger(string name) => Triggers.Add(name);
-		public void ResetTrigger(string name) => Triggers.Remove(name);
-		public void SetBool(string name, bool value) => Parameters[name] = value;
-		public bool GetBool(string name) => Parameters.TryGetValue(name, out var v) && (bool)v;
-		public void SetFloat(string name, float value) => Parameters[name] = value;
-		public void SetInteger(string name, int value) => Parameters[name] = value;
 	}
 
 	// Screen and world coincide: one world unit is one pixel.
@@ -194,9 +154,6 @@ namespace UnityEngine
 				return Main;
 			}
 		}
-		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; } = true;
-		public Color backgroundColor { get; set; }
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -1E+06f), new Vector3(0f, 0f, 1f));
@@ -212,9 +169,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; set; }
-		public Transform transform => collider?.transform;
-		public Vector3 point { get; set; }
-		public float distance { get; set; }
 	}
 
 	public class Collider : Component
@@ -250,7 +204,7 @@ namespace UnityEngine
 			var colliders = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Collider>())
 				.Where(c => c.enabled && c.Contains(ray.origin.x, ray.origin.y) && c.transform.position.z - ray.origin.z <= maxDistance);
 			var best = colliders.OrderBy(c => c.transform.position.z).FirstOrDefault();
-			hit = best == null ? default : new RaycastHit { collider = best, point = new Vector3(ray.origin.x, ray.origin.y, best.transform.position.z), distance = best.transform.position.z - ray.origin.z };
+			hit = new RaycastHit { collider = best };
 			return best != null;
 		}
 	}
@@ -258,7 +212,5 @@ namespace UnityEngine
 	public sealed class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 }

@@ -54,19 +54,19 @@ namespace UnityEngine
 		private static void Lifecycle()
 		{
 			SendPointerEvents();
-			foreach (var mb in Live())
-				if (!mb.Started)
+			foreach (var mb in Behaviours.ToList())
+				if (IsLive(mb) && !mb.Started)
 				{
 					mb.Started = true;
 					mb.Send("Start");
 				}
-			foreach (var mb in Live())
-				if (mb.Started)
+			foreach (var mb in Behaviours.ToList())
+				if (IsLive(mb) && mb.Started)
 					mb.Send("Update");
 			GuiButtons.Clear();
 			GuiLabels.Clear();
-			foreach (var mb in Live())
-				if (mb.Started)
+			foreach (var mb in Behaviours.ToList())
+				if (IsLive(mb) && mb.Started)
 					mb.Send("OnGUI");
 			if (Application.QuitRequested && !QuitSent)
 			{
@@ -88,7 +88,7 @@ namespace UnityEngine
 				.LastOrDefault();
 			if (hovered != Hovered)
 			{
-				var data = new PointerEventData { position = mouse, pointerEnter = hovered };
+				var data = new PointerEventData { position = mouse };
 				if (Hovered != null)
 					foreach (var handler in Hovered.GetComponents<IPointerExitHandler>())
 						handler.OnPointerExit(data);
@@ -102,7 +102,7 @@ namespace UnityEngine
 					mb.Send("OnMouseOver");
 		}
 
-		private static List<MonoBehaviour> Live() => Behaviours.Where(mb => !mb.Destroyed && mb.enabled && mb.gameObject.activeInHierarchy).ToList();
+		private static bool IsLive(MonoBehaviour mb) => !mb.Destroyed && mb.isActiveAndEnabled;
 
 		// Empties the scene, PlayerPrefs in memory, input, time and what Application recorded.
 		public static void Reset()
@@ -117,6 +117,7 @@ namespace UnityEngine
 			Behaviours.Clear();
 			PlayingAudio.Clear();
 			GuiButtons.Clear();
+			GuiLabels.Clear();
 			GUILayout.Pressed = null;
 			Input.Reset();
 			PlayerPrefs.Unload();
@@ -148,16 +149,8 @@ namespace UnityEngine
 			return current;
 		}
 
-		// Whether a user could reach the control: active, enabled, interactable, and no parent CanvasGroup forbids it.
-		public static bool IsInteractable(Selectable selectable)
-		{
-			if (selectable == null || !selectable.isActiveAndEnabled || !selectable.interactable)
-				return false;
-			for (var t = selectable.transform; t != null; t = t.parent)
-				if (t.gameObject.TryGetComponent<CanvasGroup>(out var group) && !group.interactable)
-					return false;
-			return true;
-		}
+		// Whether a user could reach the control: active, enabled and interactable.
+		public static bool IsInteractable(Selectable selectable) => selectable.isActiveAndEnabled && selectable.interactable;
 
 		// Clicks the Button (invokes onClick) or Toggle (flips it) at the path; false when it is missing or not interactable.
 		public static bool Click(string path)
@@ -197,7 +190,6 @@ namespace UnityEngine
 		public static void MouseDown(int button) { Input.Down.Add(button); Input.Held.Add(button); }
 		public static void MouseUp(int button) { Input.Up.Add(button); Input.Held.Remove(button); }
 		public static void PressKey(KeyCode key) => Input.KeysDown.Add(key);
-		public static void SetAxis(string axisName, float value) => Input.Axes[axisName] = value;
 		public static void PressGui(string label) => GUILayout.Pressed = label;
 	}
 
@@ -213,9 +205,10 @@ namespace UnityEngine
 		private static string DataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn");
 		// Made when read, as Unity does.
 		public static string persistentDataPath { get => Directory.CreateDirectory(DataPath).FullName; set => DataPath = value; }
+		// The folder that holds Resources.
+		public static string dataPath => Path.GetDirectoryName(Path.GetFullPath(Resources.Folder));
 		public static bool isFocused { get; set; } = true;
 		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-		public static bool isEditor => false;
 
 		// Recorded and printed, not acted on.
 		public static bool QuitRequested { get; internal set; }
@@ -250,22 +243,17 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<int> Held = new HashSet<int>(), Down = new HashSet<int>(), Up = new HashSet<int>();
 		internal static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-		internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetMouseButton(int button) => Held.Contains(button);
 		public static bool GetMouseButtonDown(int button) => Down.Contains(button);
 		public static bool GetMouseButtonUp(int button) => Up.Contains(button);
-		public static bool GetKey(KeyCode key) => KeysDown.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-		public static bool anyKeyDown => KeysDown.Count > 0 || Down.Count > 0;
-		public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out var v) ? v : 0f;
 
 		internal static void EndFrame()
 		{
 			Down.Clear();
 			Up.Clear();
 			KeysDown.Clear();
-			Axes.Clear();
 		}
 
 		internal static void Reset()
@@ -279,14 +267,8 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime => deltaTime;
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
-	}
-
-	public struct Resolution
-	{
-		public int width, height;
 	}
 
 	// Keeps what it is told.
@@ -295,14 +277,6 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static bool fullScreen { get; set; }
-		public static Resolution currentResolution => new Resolution { width = width, height = height };
-		public static Resolution[] resolutions => new[] { currentResolution };
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
-		}
 	}
 
 	public enum CursorMode { Auto, ForceSoftware }
@@ -310,7 +284,6 @@ namespace UnityEngine
 	// Keeps what it is told.
 	public static class Cursor
 	{
-		public static bool visible { get; set; } = true;
 		public static Texture2D CurrentTexture { get; private set; }
 		public static Vector2 CurrentHotspot { get; private set; }
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
@@ -352,19 +325,14 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllLines(FilePath, Prefs.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
 		}
 
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
-		public static string GetString(string key) => GetString(key, "");
-		public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out var v) ? v : defaultValue;
-		public static int GetInt(string key) => GetInt(key, 0);
-		public static int GetInt(string key, int defaultValue) => Prefs.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue) => Prefs.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
+		public static string GetString(string key) => Prefs.TryGetValue(key, out var v) ? v : "";
+		public static int GetInt(string key) => Prefs.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : 0;
+		public static float GetFloat(string key) => Prefs.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : 0f;
 		public static void SetString(string key, string value) => Set(key, value);
 		public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
 		public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
@@ -374,10 +342,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.WriteLine("Error: " + message);
-		public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
+	}
+
+	public static class GUI
+	{
+		public static Color backgroundColor { get; set; } = Color.white;
 	}
 
 	public sealed class GUILayoutOption
@@ -405,11 +375,10 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) => Fields.Add(new KeyValuePair<string, string>(fieldName, value));
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
 	}
 
 	// Real HTTP through HttpClient, running in the background: GET, or POST of a form.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		private static readonly HttpClient Client = new HttpClient();
 		private readonly Task<string> Request;
@@ -417,7 +386,6 @@ namespace UnityEngine
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			Request = Send(url, form);
 		}
 
@@ -430,10 +398,8 @@ namespace UnityEngine
 			return body;
 		}
 
-		public string url { get; }
 		public bool isDone => Request.IsCompleted;
 		public string text => Request.IsCompletedSuccessfully ? Request.Result : "";
 		public string error => Request.IsFaulted ? Request.Exception.GetBaseException().Message : null;
-		public void Dispose() { }
 	}
 }

@@ -67,7 +67,6 @@ namespace UnityEngine.Purchasing
 	{
 		internal readonly List<Product> All = new List<Product>();
 		public Product WithID(string id) => All.FirstOrDefault(p => p.definition.id == id);
-		public Product[] all => All.ToArray();
 	}
 
 	public class PurchaseEventArgs

@@ -34,7 +34,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData
 	{
 		public Vector2 position { get; set; }
-		public GameObject pointerEnter { get; set; }
 	}
 }
 
@@ -59,26 +58,20 @@ namespace UnityEngine.UI
 	public class Graphic : Behaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public RectTransform rectTransform => (RectTransform)transform;
 	}
-
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public class Text : Graphic
 	{
 		public string text { get; set; } = "";
 		public Font font { get; set; } = Resources.Load<Font>("Arial");
 		public int fontSize { get; set; } = 14;
-		public TextAnchor alignment { get; set; }
 		// No glyphs are measured: every character is taken as half the font size wide.
 		public float preferredWidth => text.Length * fontSize * 0.5f;
-		public float preferredHeight => fontSize;
 	}
 
 	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
-		public float fillAmount { get; set; } = 1f;
 	}
 
 	public class Selectable : Behaviour
@@ -119,15 +112,12 @@ namespace UnityEngine.UI
 		private string Text = "";
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public int characterLimit { get; set; }
 		public string text
 		{
 			get => Text;
 			set
 			{
 				var v = value ?? "";
-				if (characterLimit > 0 && v.Length > characterLimit)
-					v = v.Substring(0, characterLimit);
 				if (v == Text) return;
 				Text = v;
 				onValueChanged.Invoke(v);

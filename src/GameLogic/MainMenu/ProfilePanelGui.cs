@@ -1,6 +1,5 @@
 using DataBaseLib;
 using UnityEngine;
-using Utils;
 
 namespace GameLogic
 {

@@ -50,7 +50,11 @@ namespace GameLogic
             StateMachine = stateMachine;
             Camera = Camera.main;
 
-            Progress = ConstructPuzzleProgress(new System.Random(), startSettings);
+            // a shuffle that happens to end solved is dealt again
+            var random = new System.Random();
+            do {
+                Progress = ConstructPuzzleProgress(random, startSettings);
+            } while (Progress.IsComplete());
             GridManager = ConstructGridManager(Progress);
             FxController = ConstructPuzzleFxController(GridManager);
 

@@ -1,5 +1,4 @@
 using DataBaseLib;
-using Utils;
 
 namespace GameLogic
 {
@@ -27,8 +26,12 @@ namespace GameLogic
 
 		public override void OnEnter(AnimationTriggerType closeButtonAnimation, AnimationTriggerType leftArrowButtonAnimation, AnimationTriggerType rightArrowButtonAnimation)
 		{
-			StorePanelGui.SetStoreTextVisible(!ProfileManager.CurrentProfile.StoreTextShowed);
-			ProfileManager.SetStoreTextShowed();
+			var showStoreText = !ProfileManager.CurrentProfile.StoreTextShowed;
+			StorePanelGui.SetStoreTextVisible(showStoreText);
+			if (showStoreText)
+			{
+				ProfileManager.SetStoreTextShowed();
+			}
 			foreach (var index in SetInfoHelper.AchievementSet)
 			{
 				StorePanelGui.SetAchievementNew(index, ProfileManager.AchievementExistLogic(index) && !ProfileManager.AchievementExistStore(index));
