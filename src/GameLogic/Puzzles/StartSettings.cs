@@ -20,7 +20,7 @@ namespace GameLogic
         public static StartSettings Create(Index1<LevelSet> levelIndex) {
             switch (SetInfoHelper.LevelSet.GetInternalIndex(levelIndex) % 4) {
                 case 0:
-                    return new Puzzle4StartSettings(1, 40, 3, 3, levelIndex);
+                    return new Puzzle4StartSettings(1, 200, 3, 3, levelIndex);
                 case 1:
                     return new Puzzle5StartSettings(3, 3, levelIndex);
                 case 2:

@@ -216,6 +216,10 @@ namespace GameLogic
 		public void Rename(LevelNumber levelNumber, string name)
 		{
 			var newLevelNumber = NameToLevelNumber(name);
+			if (CompareHelper.NotEqual(levelNumber, newLevelNumber) && this.Exist(newLevelNumber))
+			{
+				return; // the name of another level: LevelNumber has no value equality, so ContainsKey below never finds it
+			}
 			var levelPair = this.LevelDictionary[levelNumber];
 			if (CompareHelper.NotEqual(levelNumber, newLevelNumber) && !this.LevelDictionary.ContainsKey(newLevelNumber))
 			{

@@ -723,13 +723,16 @@ namespace GameLogic
                 foreach (var sublevelIndex in SetInfoHelper.SublevelSet)
                 {
                     var levelNumber = new LevelNumber(levelIndex, sublevelIndex);
+                    if (GetSublevelState(levelNumber) == null)
+                    {
+                        continue; // still locked: on mobile, the levels behind the unlock-all purchase
+                    }
                     CompleteSublevel(levelNumber, 3);
                     SyncSublevel(levelNumber);
                 }
             }
             
-            CurrentProfile.UnlockedLevelLogic = SetInfoHelper.LevelSet.MaxIndex;
-            CurrentProfile.UnlockedLevelVisual = SetInfoHelper.LevelSet.MaxIndex;
+            CurrentProfile.UnlockedLevelVisual = CurrentProfile.UnlockedLevelLogic;
 
             CurrentProfileRecord.Save();
         }
