@@ -127,6 +127,7 @@ namespace UnityEngine
 			Application.OpenedUrls.Clear();
 			QuitSent = false;
 			Hovered = null;
+			Purchasing.UnityPurchasing.TestOnlyPayNextPurchase = false;
 		}
 
 		// An existing object by path "A/B/C" (no object is made); "Name#N" is the N-th (from 1) child of that name.
@@ -271,12 +272,17 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	// Keeps what it is told.
+	// Keeps what it is told; fullscreen is kept across starts, as Unity keeps it, in a file under Application.persistentDataPath.
 	public static class Screen
 	{
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
-		public static bool fullScreen { get; set; }
+		private static string FullScreenFile => Path.Combine(Application.persistentDataPath, "FullScreen.txt");
+		public static bool fullScreen
+		{
+			get => File.Exists(FullScreenFile);
+			set { if (value) File.WriteAllText(FullScreenFile, ""); else File.Delete(FullScreenFile); }
+		}
 	}
 
 	public enum CursorMode { Auto, ForceSoftware }

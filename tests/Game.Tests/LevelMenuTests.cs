@@ -32,6 +32,12 @@ namespace Game.Tests
 			Assert.Equal("Finish the previous picture to open this one.", game.Text("LevelHelpPanelGui/Description"));
 			Assert.False(game.Active("MosaicRightPanelGui"));
 
+			game.Click("LevelMenuPanelGui/RightButton");
+			Assert.Equal("Level 2", game.Text("LevelBoxContainerGui/Container/CaptionLine/CaptionText"));
+			Assert.True(game.Active(Box(1) + "/Lock"));
+			game.Click("LevelMenuPanelGui/LeftButton");
+			Assert.False(game.Active("LevelMenuPanelGui/LeftButton"));
+
 			game.Click("LevelMenuPanelGui/CloseButton");
 			Assert.True(game.Active("MainPanelGui/PlayButton"));
 			game.Click("MainPanelGui/PlayButton");

@@ -64,7 +64,7 @@ namespace Game.Tests
 			Assert.True(game.Active("MainPanelGui/PlayButton"));
 		}
 
-		// Fullscreen is left to the engine (Screen.fullScreen), as in Unity: the game itself does not keep it.
+		// Fullscreen is left to the engine (Screen.fullScreen), as in Unity, which keeps it.
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
@@ -78,8 +78,6 @@ namespace Game.Tests
 			game.Click(Settings + "CustomCursorToggle");
 			game.Click(Settings + "DarkThemeToggle");
 			game.Click(Settings + "FullscreenToggle");
-			Assert.True(Screen.fullScreen);
-			game.Click(Settings + "FullscreenToggle");
 			game.Click(Settings + "OkButton");
 
 			game = new GameRun(mobile, game.DataFolder);
@@ -90,6 +88,7 @@ namespace Game.Tests
 			Assert.Equal(0.5f, game.Find(Settings + "MusicSlider").GetComponent<Slider>().value);
 			Assert.True(game.Find(Settings + "CustomCursorToggle").GetComponent<Toggle>().isOn);
 			Assert.True(game.Find(Settings + "DarkThemeToggle").GetComponent<Toggle>().isOn);
+			Assert.True(game.Find(Settings + "FullscreenToggle").GetComponent<Toggle>().isOn);
 			Assert.Equal(mobile, File.Exists(Path.Combine(game.DataFolder, "PlayerPrefs.txt")));
 		}
 

@@ -38,6 +38,9 @@ namespace Game.Tests
 			game.Mouse(Cell(4, 0));
 			Assert.Equal(1, Count(game, "CellMistakePref"));
 			Assert.Equal("2", game.Text("MosaicRightPanelGui/LifeText"));
+			game.Seconds(2);
+			Assert.True(game.Active("MosaicTopPanelGui/Star2"));
+			Assert.False(game.Active("MosaicTopPanelGui/Star3"));
 			game.Mouse(Cell(4, 1), 1);
 			Assert.Equal(1, Count(game, "CellDotPref"));
 			game.Down(Cell(2, 0));
@@ -195,6 +198,7 @@ namespace Game.Tests
 			game.Click("SettingsPanelGui/MainMenuButton");
 			Assert.True(game.Active("LevelMenuPanelGui/CloseButton"));
 		}
+
 		// The services as StartMono makes them, with a new profile; a sublevel's LevelProgress as MosaicState builds it.
 		private sealed class Rules
 		{
