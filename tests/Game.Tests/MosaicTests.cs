@@ -298,17 +298,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheBotNeverMakesAMistake()
+		public void TheBotWinsEveryLevelWithoutAMistake()
 		{
 			var rules = new Rules();
 			rules.Profile.CheatCompleteAll();
 			foreach (var mode in new[] { GameplayMode.Easy, GameplayMode.Normal, GameplayMode.Expert })
-				foreach (var level in Enumerable.Range(1, 3))
+				foreach (var level in Enumerable.Range(1, 4))
 					foreach (var sublevel in Enumerable.Range(1, 7))
 					{
 						var progress = rules.Progress(mode, level, sublevel);
 						Solve(progress);
-						Assert.Equal(0, progress.Mistake);
+						Assert.Equal((mode, level, sublevel, 0, LevelProgress.StateType.Win), (mode, level, sublevel, progress.Mistake, progress.State));
 					}
 		}
 
