@@ -24,7 +24,6 @@ namespace Host
 				else if (args[i] == "--mobile")
 					Application.platform = RuntimePlatform.Android;
 			}
-			Directory.CreateDirectory(Application.persistentDataPath);
 			Console.WriteLine("data: " + Application.persistentDataPath + ", resources: " + Resources.Folder + ", platform: " + Application.platform);
 
 			new GameObject("StartMono").AddComponent<GameLogic.StartMono>();

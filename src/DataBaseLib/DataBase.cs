@@ -9,13 +9,12 @@ namespace DataBaseLib
 	// the game's tables, read from DataBase.json, and the texts of the current language, read from Texts_<languageId>.json
 	public class DataBase
 	{
-		public const string DataBaseFileName = "DataBase.json";
+		private const string DataBaseFileName = "DataBase.json";
 		private const string TextsFileFormat = "Texts_{0}.json";
 
 		private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions
 		{
 			IncludeFields = true,
-			ReadCommentHandling = JsonCommentHandling.Skip,
 			Converters = { new JsonStringEnumConverter() },
 		};
 
@@ -54,7 +53,7 @@ namespace DataBaseLib
 		{
 			var file = Read<TextsFile>(string.Format(TextsFileFormat, languageId));
 			LanguageId = languageId;
-			LocalizedTextTable = file.Texts.ToDictionary(p => p.Key, p => new LocalizedTextTable { LocalizedTextType = p.Key, TranslateText = p.Value });
+			LocalizedTextTable = file.Texts.ToDictionary(p => p.Key, p => new LocalizedTextTable { TranslateText = p.Value });
 			foreach (var level in LevelTable.Values)
 			{
 				level.QuestionTableList = file.Questions[level.Index.ToString()];

@@ -13,7 +13,7 @@ namespace DataBaseLib
 		public int MoneyMain;
 		public int MoneyBonus;
 		public int MoneyPuzzle;
-		[JsonIgnore] internal List<QuestionTable> QuestionTableList = new List<QuestionTable>();
+		internal List<QuestionTable> QuestionTableList;
 
 		public IEnumerable<QuestionTable> GetQuestionTableList()
 		{
@@ -67,7 +67,7 @@ namespace DataBaseLib
 		public int RequiredAchievement;
 		public string Sprite;
 		[JsonIgnore] public string Name;
-		[JsonIgnore] internal AchievementTable RequiredAchievementTable;
+		internal AchievementTable RequiredAchievementTable;
 
 		public AchievementTable GetRequiredAchievement()
 		{
@@ -94,7 +94,6 @@ namespace DataBaseLib
 
 	public class LocalizedTextTable
 	{
-		public LocalizedTextType LocalizedTextType;
 		public string TranslateText;
 	}
 }

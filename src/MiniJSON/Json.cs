@@ -1,8 +1,4 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
@@ -11,6 +7,8 @@ namespace MiniJSON
 	/// <summary>JSON text to and from plain objects: Dictionary&lt;string, object&gt;, List&lt;object&gt;, string, long, double, bool, null.</summary>
 	public static class Json
 	{
+		private static readonly JsonSerializerOptions WriteOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
 		public static object Deserialize(string json)
 		{
 			using (var document = JsonDocument.Parse(json))
@@ -21,14 +19,7 @@ namespace MiniJSON
 
 		public static string Serialize(object obj)
 		{
-			using (var stream = new MemoryStream())
-			{
-				using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-				{
-					Write(writer, obj);
-				}
-				return Encoding.UTF8.GetString(stream.ToArray());
-			}
+			return JsonSerializer.Serialize(obj, WriteOptions);
 		}
 
 		private static object ToObject(JsonElement element)
@@ -60,53 +51,6 @@ namespace MiniJSON
 					return false;
 				default:
 					return null;
-			}
-		}
-
-		private static void Write(Utf8JsonWriter writer, object obj)
-		{
-			if (obj == null)
-			{
-				writer.WriteNullValue();
-			}
-			else if (obj is string s)
-			{
-				writer.WriteStringValue(s);
-			}
-			else if (obj is bool b)
-			{
-				writer.WriteBooleanValue(b);
-			}
-			else if (obj is IDictionary dict)
-			{
-				writer.WriteStartObject();
-				foreach (DictionaryEntry entry in dict)
-				{
-					writer.WritePropertyName(entry.Key.ToString());
-					Write(writer, entry.Value);
-				}
-				writer.WriteEndObject();
-			}
-			else if (obj is IEnumerable list)
-			{
-				writer.WriteStartArray();
-				foreach (var item in list)
-				{
-					Write(writer, item);
-				}
-				writer.WriteEndArray();
-			}
-			else if (obj is float || obj is double || obj is decimal)
-			{
-				writer.WriteNumberValue(Convert.ToDouble(obj));
-			}
-			else if (obj is IConvertible)
-			{
-				writer.WriteNumberValue(Convert.ToInt64(obj));
-			}
-			else
-			{
-				writer.WriteStringValue(obj.ToString());
 			}
 		}
 	}

@@ -1,69 +1,61 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using GameLogic;
 
 namespace Utils
 {
-	/// <summary>One value per index of the 1-D set TSet, default(TValue) at first.</summary>
-	public class Array1<TSet, TValue> : IEnumerable<TValue>
+	/// <summary>One value per index of a set, default(TValue) at first; the set gives the order and the position of each index.</summary>
+	public abstract class ArrayBase<TIndex, TValue> : IEnumerable<TValue>
 	{
-		public readonly SetInfo1<TSet> SetInfo;
-		private readonly TValue[] Values;
+		private readonly IEnumerable<TIndex> Indices;
+		protected readonly Func<TIndex, int> GetInternalIndex;
+		protected readonly TValue[] Values;
 
-		public Array1(SetInfo1<TSet> setInfo)
+		protected ArrayBase(IEnumerable<TIndex> indices, int count, Func<TIndex, int> getInternalIndex)
 		{
-			SetInfo = setInfo;
-			Values = new TValue[setInfo.Count];
+			Indices = indices;
+			GetInternalIndex = getInternalIndex;
+			Values = new TValue[count];
 		}
 
-		public TValue this[Index1<TSet> index]
+		public TValue this[TIndex index]
 		{
-			get { return Values[SetInfo.GetInternalIndex(index)]; }
-			set { Values[SetInfo.GetInternalIndex(index)] = value; }
+			get { return Values[GetInternalIndex(index)]; }
+			set { Values[GetInternalIndex(index)] = value; }
 		}
 
-		public TValue Get(Index1<TSet> index)
+		public TValue Get(TIndex index)
 		{
 			return this[index];
 		}
 
-		public void Set(Index1<TSet> index, TValue value)
+		public void Set(TIndex index, TValue value)
 		{
 			this[index] = value;
 		}
 
-		public IEnumerable<Index1<TSet>> TraverseIndex()
+		public IEnumerable<TIndex> TraverseIndex()
 		{
-			return SetInfo;
+			return Indices;
 		}
 
-		public IEnumerable<ObjectIndexPair<Index1<TSet>, TValue>> TraverseWithIndex()
+		public IEnumerable<ObjectIndexPair<TIndex, TValue>> TraverseWithIndex()
 		{
-			foreach (var index in SetInfo)
-			{
-				yield return new ObjectIndexPair<Index1<TSet>, TValue>(index, this[index]);
-			}
+			return Indices.Select(index => new ObjectIndexPair<TIndex, TValue>(index, this[index]));
 		}
 
-		public Maybe<Index1<TSet>> FindIndex(Func<TValue, bool> predicate)
+		public Maybe<TIndex> FindIndex(Func<TValue, bool> predicate)
 		{
-			foreach (var index in SetInfo)
+			foreach (var index in Indices)
 			{
 				if (predicate(this[index]))
 				{
-					return new Maybe<Index1<TSet>>(index);
+					return new Maybe<TIndex>(index);
 				}
 			}
-			return Maybe<Index1<TSet>>.Nothing();
-		}
-
-		public void Shuffle(Random random)
-		{
-			for (var i = Values.Length - 1; i > 0; i--)
-			{
-				Helper.Swap(ref Values[i], ref Values[random.Next(i + 1)]);
-			}
+			return Maybe<TIndex>.Nothing();
 		}
 
 		public IEnumerator<TValue> GetEnumerator()
@@ -77,72 +69,36 @@ namespace Utils
 		}
 	}
 
-	/// <summary>One value per cell of the 2-D set TSet, default(TValue) at first.</summary>
-	public class Array2<TSet, TValue> : IEnumerable<TValue> where TSet : SetInfo2<TSet>
+	public class Array1<TSet, TValue> : ArrayBase<Index1<TSet>, TValue>
 	{
-		public readonly TSet SetInfo;
-		private readonly TValue[] Values;
+		public readonly SetInfo1<TSet> SetInfo;
 
-		public Array2(TSet setInfo)
+		public Array1(SetInfo1<TSet> setInfo) : base(setInfo, setInfo.Count, setInfo.GetInternalIndex)
 		{
 			SetInfo = setInfo;
-			Values = new TValue[setInfo.Count1 * setInfo.Count2];
 		}
 
-		public TValue this[Index2<TSet> index]
+		public void Shuffle(Random random)
 		{
-			get { return Values[SetInfo.GetInternalIndex(index)]; }
-			set { Values[SetInfo.GetInternalIndex(index)] = value; }
+			for (var i = Values.Length - 1; i > 0; i--)
+			{
+				Helper.Swap(ref Values[i], ref Values[random.Next(i + 1)]);
+			}
 		}
+	}
 
-		public TValue Get(Index2<TSet> index)
-		{
-			return this[index];
-		}
+	public class Array2<TSet, TValue> : ArrayBase<Index2<TSet>, TValue> where TSet : SetInfo2<TSet>
+	{
+		public readonly TSet SetInfo;
 
-		public void Set(Index2<TSet> index, TValue value)
+		public Array2(TSet setInfo) : base(setInfo, setInfo.Count1 * setInfo.Count2, setInfo.GetInternalIndex)
 		{
-			this[index] = value;
+			SetInfo = setInfo;
 		}
 
 		public void Swap(Index2<TSet> a, Index2<TSet> b)
 		{
-			Helper.Swap(ref Values[SetInfo.GetInternalIndex(a)], ref Values[SetInfo.GetInternalIndex(b)]);
-		}
-
-		public IEnumerable<Index2<TSet>> TraverseIndex()
-		{
-			return SetInfo;
-		}
-
-		public IEnumerable<ObjectIndexPair<Index2<TSet>, TValue>> TraverseWithIndex()
-		{
-			foreach (var index in SetInfo)
-			{
-				yield return new ObjectIndexPair<Index2<TSet>, TValue>(index, this[index]);
-			}
-		}
-
-		public Maybe<Index2<TSet>> FindIndex(Func<TValue, bool> predicate)
-		{
-			foreach (var index in SetInfo)
-			{
-				if (predicate(this[index]))
-				{
-					return new Maybe<Index2<TSet>>(index);
-				}
-			}
-			return Maybe<Index2<TSet>>.Nothing();
-		}
-
-		public IEnumerator<TValue> GetEnumerator()
-		{
-			return ((IEnumerable<TValue>)Values).GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
+			Helper.Swap(ref Values[GetInternalIndex(a)], ref Values[GetInternalIndex(b)]);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameLogic;
 
 namespace Utils
 {
@@ -10,10 +9,7 @@ namespace Utils
 		/// <summary>0 .. count-1; nothing when count &lt;= 0.</summary>
 		public static IEnumerable<int> Traverse(int count)
 		{
-			for (var i = 0; i < count; i++)
-			{
-				yield return i;
-			}
+			return Enumerable.Range(0, Math.Max(0, count));
 		}
 
 		/// <summary>start, start+1, ... without end.</summary>
@@ -27,11 +23,7 @@ namespace Utils
 
 		public static IEnumerable<ObjectIndexPair<T>> TraverseWithIndex<T>(this IEnumerable<T> source)
 		{
-			var index = 0;
-			foreach (var item in source)
-			{
-				yield return new ObjectIndexPair<T>(item, index++);
-			}
+			return source.Select((item, index) => new ObjectIndexPair<T>(item, index));
 		}
 
 		// Easings 0..1 -> 0..1

@@ -71,7 +71,7 @@ namespace GameLogic
 	public class SetInfo1<T> : IEnumerable<Index1<T>>
 	{
 		public readonly int Count;
-		public readonly int StartIndex;
+		private readonly int StartIndex;
 
 		public SetInfo1(int count, int startIndex)
 		{

@@ -83,13 +83,9 @@ namespace Utils
 			StopMove();
 		}
 
-		public void MoveWithConstTime(Vector3 target, float rate, Func<float, float> ease, bool instantly = false)
+		// the callers pass false or nothing as the last argument; what true meant is not known
+		public void MoveWithConstTime(Vector3 target, float rate, Func<float, float> ease, bool flag = false)
 		{
-			if (instantly)
-			{
-				Set(target);
-				return;
-			}
 			From = Current;
 			To = target;
 			StartMove(rate, ease);

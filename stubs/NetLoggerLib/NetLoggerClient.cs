@@ -1,4 +1,4 @@
-// Stand-in for the NetLoggerLib network logger: there is no log server, so a client reports that its init failed.
+// Stand-in for the NetLoggerLib network logger: there is no log server; LogMessager only names the client and implements its listener.
 namespace NetLoggerLib
 {
 	public class NetLoggerClient
@@ -9,11 +9,6 @@ namespace NetLoggerLib
 			void OnInit(int clientId);
 			void OnInitError();
 			void OnApplicationQuit();
-		}
-
-		public NetLoggerClient(IListener listener)
-		{
-			listener.OnInitError();
 		}
 	}
 }

@@ -10,12 +10,9 @@ namespace UnityEngine
 	{
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
-		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
 	}
 
-	public class Texture : Object { }
-
-	public class Texture2D : Texture { }
+	public class Texture2D : Object { }
 
 	public class Sprite : Object { }
 
@@ -30,14 +27,12 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 	}
 
-
+	// Nothing is drawn, so nothing reads what a material is given.
 	public class Material : Object
 	{
-		private readonly Dictionary<string, Color> Colors = new Dictionary<string, Color>();
-		public void SetColor(string propertyName, Color value) => Colors[propertyName] = value;
-		public Color GetColor(string propertyName) => Colors.TryGetValue(propertyName, out var c) ? c : Color.white;
-		public Texture mainTexture { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
+		public void SetColor(string propertyName, Color value) { }
+		public Texture2D mainTexture { get; set; }
+		public Vector2 mainTextureScale { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
 	}
 
@@ -61,30 +56,24 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Text files only: null when no file of that name exists.
-		public static Object Load(string path) => LoadText(path);
-
-		public static Object Load(string path, Type type)
+		// A blank placeholder named after the path (the game loads its art, prefabs and audio by type).
+		public static T Load<T>(string path) where T : Object
 		{
-			if (type.IsAssignableFrom(typeof(TextAsset)))
-				return LoadText(path);
-			var key = (type, path);
+			var key = (typeof(T), path);
 			if (!Placeholders.TryGetValue(key, out var asset))
 			{
 				var name = path.Split('/').Last();
-				asset = type == typeof(GameObject) ? new GameObject(name, true)
-					: (Object)Activator.CreateInstance(type, true);
+				asset = typeof(T) == typeof(GameObject) ? new GameObject(name, false) : (Object)Activator.CreateInstance(typeof(T), true);
 				asset.name = name;
 				if (asset is AudioClip clip && path.ToLowerInvariant().Contains("music"))
 					clip.length = 120f; // a music track lasts minutes, a sound effect a second
 				Placeholders[key] = asset;
 			}
-			return asset;
+			return (T)asset;
 		}
 
-		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-		private static TextAsset LoadText(string path)
+		// A text file (the game loads its data untyped): null when no file of that name exists.
+		public static Object Load(string path)
 		{
 			foreach (var ext in new[] { ".txt", ".json", ".bytes", "" })
 			{
@@ -98,21 +87,19 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		[NonSerialized] private Material Material; // each renderer, clones too, has its own
-		public bool enabled { get; set; } = true;
-		public Material material { get => Material ??= new Material(); set => Material = value; }
+		public Material material { get; } = new Material();
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 size { get; set; }
 	}
 
 	public class TrailRenderer : Renderer { }
 
-	public class AudioSource : Behaviour
+	public class AudioSource : Component
 	{
 		internal float Remaining;
 		public AudioClip clip { get; set; }
@@ -135,81 +122,34 @@ namespace UnityEngine
 	}
 
 	// Records the triggers it is given, in order; no animation runs.
-	public class Animator : Behaviour
+	public class Animator : Component
 	{
 		public readonly List<string> Triggers = new List<string>();
 		public void SetTrigger(string name) => Triggers.Add(name);
 	}
 
 	// Screen and world coincide: one world unit is one pixel.
-	public class Camera : Behaviour
+	public class Camera : Component
 	{
 		private static Camera Main;
-		public static Camera main
-		{
-			get
-			{
-				if (Main == null)
-					Main = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Camera>(true)).FirstOrDefault() ?? new GameObject("Main Camera").AddComponent<Camera>();
-				return Main;
-			}
-		}
+		public static Camera main => Main == null ? Main = new GameObject("Main Camera").AddComponent<Camera>() : Main;
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
-		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, -1E+06f), new Vector3(0f, 0f, 1f));
-	}
-
-	public struct Ray
-	{
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-		public Vector3 origin { get; set; }
-		public Vector3 direction { get; set; }
-	}
-
-	public struct RaycastHit
-	{
-		public Collider collider { get; set; }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		// The box that the object's scale spans around its position.
-		internal virtual bool Contains(float x, float y)
+		internal bool Contains(Vector3 point)
 		{
 			var p = transform.position;
 			var s = transform.lossyScale;
-			return Mathf.Abs(x - p.x) <= Mathf.Abs(s.x) / 2f && Mathf.Abs(y - p.y) <= Mathf.Abs(s.y) / 2f;
+			return Mathf.Abs(point.x - p.x) <= Mathf.Abs(s.x) / 2f && Mathf.Abs(point.y - p.y) <= Mathf.Abs(s.y) / 2f;
 		}
 	}
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 center { get; set; }
-		internal override bool Contains(float x, float y)
-		{
-			var p = transform.TransformPoint(center);
-			var s = Vector3.Scale(transform.lossyScale, size);
-			return Mathf.Abs(x - p.x) <= Mathf.Abs(s.x) / 2f && Mathf.Abs(y - p.y) <= Mathf.Abs(s.y) / 2f;
-		}
-	}
-
-	// Rays go along +z (from the camera into the screen); the nearest enabled collider under the ray is hit.
-	public static class Physics
-	{
-		public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity);
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
-		{
-			var colliders = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Collider>())
-				.Where(c => c.enabled && c.Contains(ray.origin.x, ray.origin.y) && c.transform.position.z - ray.origin.z <= maxDistance);
-			var best = colliders.OrderBy(c => c.transform.position.z).FirstOrDefault();
-			hit = new RaycastHit { collider = best };
-			return best != null;
-		}
-	}
-
-	public sealed class CanvasGroup : Behaviour
+	public sealed class CanvasGroup : Component
 	{
 		public float alpha { get; set; } = 1f;
 	}

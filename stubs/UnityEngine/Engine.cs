@@ -21,6 +21,7 @@ namespace UnityEngine
 		private static GameObject Hovered;
 
 		public static IReadOnlyList<GameObject> RootObjects => Roots;
+		internal static IEnumerable<GameObject> AllObjects => Roots.SelectMany(r => r.transform.Descendants()).Select(t => t.gameObject);
 		// The labels of the GUILayout buttons drawn during the last frame.
 		public static readonly List<string> GuiButtons = new List<string>();
 		// The texts of the GUILayout labels drawn during the last frame.
@@ -30,7 +31,6 @@ namespace UnityEngine
 		public static void Frame(float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
-			Time.time += deltaTime;
 			Time.frameCount++;
 			try
 			{
@@ -77,18 +77,15 @@ namespace UnityEngine
 		}
 
 		// The UI object under the mouse (the topmost Graphic or Selectable with a pointer handler) gets enter/exit;
-		// the objects whose collider is under the mouse get OnMouseOver.
+		// the nearest object whose enabled collider is under the mouse gets OnMouseOver.
 		private static void SendPointerEvents()
 		{
-			var mouse = Input.mousePosition;
-			var world = Camera.main.ScreenToWorldPoint(mouse);
-			var hovered = Roots.SelectMany(r => r.transform.Descendants()).Select(t => t.gameObject)
-				.Where(g => g.activeInHierarchy && g.Components.Any(c => c is Graphic || c is Selectable) && g.Components.Any(c => c is IPointerEnterHandler || c is IPointerExitHandler)
-					&& ((RectTransform)g.transform).Contains(world))
-				.LastOrDefault();
+			var world = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			var hovered = AllObjects.LastOrDefault(g => g.activeInHierarchy && g.Components.Any(c => c is Graphic || c is Selectable) && g.Components.Any(c => c is IPointerEnterHandler || c is IPointerExitHandler)
+				&& ((RectTransform)g.transform).Contains(world));
 			if (hovered != Hovered)
 			{
-				var data = new PointerEventData { position = mouse };
+				var data = new PointerEventData();
 				if (Hovered != null)
 					foreach (var handler in Hovered.GetComponents<IPointerExitHandler>())
 						handler.OnPointerExit(data);
@@ -97,22 +94,22 @@ namespace UnityEngine
 					foreach (var handler in hovered.GetComponents<IPointerEnterHandler>())
 						handler.OnPointerEnter(data);
 			}
-			if (Physics.Raycast(Camera.main.ScreenPointToRay(mouse), out var hit))
-				foreach (var mb in hit.collider.gameObject.GetComponents<MonoBehaviour>())
+			var over = Roots.SelectMany(r => r.GetComponentsInChildren<Collider>()).Where(c => c.enabled && c.Contains(world)).OrderBy(c => c.transform.position.z).FirstOrDefault();
+			if (over != null)
+				foreach (var mb in over.gameObject.GetComponents<MonoBehaviour>())
 					mb.Send("OnMouseOver");
 		}
 
-		private static bool IsLive(MonoBehaviour mb) => !mb.Destroyed && mb.isActiveAndEnabled;
+		private static bool IsLive(MonoBehaviour mb) => mb.gameObject.activeInHierarchy;
 
 		// Empties the scene, PlayerPrefs in memory, input, time and what Application recorded.
 		public static void Reset()
 		{
-			foreach (var root in Roots.ToList())
-				foreach (var t in root.transform.Descendants())
-				{
-					t.gameObject.Destroyed = true;
-					t.gameObject.Components.ForEach(c => c.Destroyed = true);
-				}
+			foreach (var go in AllObjects.ToList())
+			{
+				go.Destroyed = true;
+				go.Components.ForEach(c => c.Destroyed = true);
+			}
 			Roots.Clear();
 			Behaviours.Clear();
 			PlayingAudio.Clear();
@@ -121,7 +118,7 @@ namespace UnityEngine
 			GUILayout.Pressed = null;
 			Input.Reset();
 			PlayerPrefs.Unload();
-			Time.time = Time.deltaTime = 0f;
+			Time.deltaTime = 0f;
 			Time.frameCount = 0;
 			Application.QuitRequested = false;
 			Application.OpenedUrls.Clear();
@@ -142,7 +139,7 @@ namespace UnityEngine
 				var index = hash < 0 ? 1 : int.Parse(part.Substring(hash + 1));
 				var candidates = current == null ? Roots.Where(r => r.name == name).ToList() : current.transform.Children.Select(c => c.gameObject).Where(g => g.name == name).ToList();
 				if (current == null && candidates.Count == 0)
-					candidates = Roots.SelectMany(r => r.transform.Descendants()).Select(t => t.gameObject).Where(g => g.name == name).OrderBy(g => !g.activeInHierarchy).ToList();
+					candidates = AllObjects.Where(g => g.name == name).OrderBy(g => !g.activeInHierarchy).ToList();
 				if (index < 1 || index > candidates.Count)
 					return null;
 				current = candidates[index - 1];
@@ -150,8 +147,8 @@ namespace UnityEngine
 			return current;
 		}
 
-		// Whether a user could reach the control: active, enabled and interactable.
-		public static bool IsInteractable(Selectable selectable) => selectable.isActiveAndEnabled && selectable.interactable;
+		// Whether a user could reach the control: active and interactable.
+		public static bool IsInteractable(Selectable selectable) => selectable.gameObject.activeInHierarchy && selectable.interactable;
 
 		// Clicks the Button (invokes onClick) or Toggle (flips it) at the path; false when it is missing or not interactable.
 		public static bool Click(string path)
@@ -168,17 +165,14 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Types into the InputField at the path (onValueChanged, then onEndEdit), or sets a Slider's value; false when there is none.
+		// Types into the InputField at the path, or sets a Slider's value; false when there is none.
 		public static bool Type(string path, string text)
 		{
 			var go = FindPath(path);
 			if (go == null)
 				return false;
 			if (go.TryGetComponent<InputField>(out var field) && IsInteractable(field))
-			{
 				field.text = text;
-				field.onEndEdit.Invoke(text);
-			}
 			else if (go.TryGetComponent<Slider>(out var slider) && IsInteractable(slider))
 				slider.value = float.Parse(text, CultureInfo.InvariantCulture);
 			else
@@ -194,10 +188,7 @@ namespace UnityEngine
 		public static void PressGui(string label) => GUILayout.Pressed = label;
 	}
 
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
-	}
+	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android }
 
 	public static class Application
 	{
@@ -208,8 +199,8 @@ namespace UnityEngine
 		public static string persistentDataPath { get => Directory.CreateDirectory(DataPath).FullName; set => DataPath = value; }
 		// The folder that holds Resources.
 		public static string dataPath => Path.GetDirectoryName(Path.GetFullPath(Resources.Folder));
-		public static bool isFocused { get; set; } = true;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+		// The host has no windows: the game always has the focus.
+		public static bool isFocused => true;
 
 		// Recorded and printed, not acted on.
 		public static bool QuitRequested { get; internal set; }
@@ -231,13 +222,8 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier => "stand-in-" + Environment.MachineName;
 	}
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space, Delete, UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-	}
+	// The keys that the game reads.
+	public enum KeyCode { B }
 
 	// Set by the host through Engine each frame.
 	public static class Input
@@ -268,15 +254,14 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
 	}
 
-	// Keeps what it is told; fullscreen is kept across starts, as Unity keeps it, in a file under Application.persistentDataPath.
+	// A 1280x720 screen; fullscreen is kept across starts, as Unity keeps it, in a file under Application.persistentDataPath.
 	public static class Screen
 	{
-		public static int width { get; set; } = 1280;
-		public static int height { get; set; } = 720;
+		public static int width => 1280;
+		public static int height => 720;
 		private static string FullScreenFile => Path.Combine(Application.persistentDataPath, "FullScreen.txt");
 		public static bool fullScreen
 		{
@@ -285,18 +270,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	// Keeps what it is told.
 	public static class Cursor
 	{
 		public static Texture2D CurrentTexture { get; private set; }
-		public static Vector2 CurrentHotspot { get; private set; }
-		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-		{
-			CurrentTexture = texture;
-			CurrentHotspot = hotspot;
-		}
+		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => CurrentTexture = texture;
 	}
 
 	// Kept in the file PlayerPrefs.txt under Application.persistentDataPath, written at every change.
@@ -329,7 +309,7 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void Save()
+		private static void Save()
 		{
 			File.WriteAllLines(FilePath, Prefs.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
 		}
@@ -356,10 +336,7 @@ namespace UnityEngine
 		public static Color backgroundColor { get; set; } = Color.white;
 	}
 
-	public sealed class GUILayoutOption
-	{
-		internal GUILayoutOption() { }
-	}
+	public sealed class GUILayoutOption { }
 
 	// IMGUI inside OnGUI: a button answers true in the frame when the host pressed its label (Engine.PressGui).
 	public static class GUILayout
@@ -372,8 +349,9 @@ namespace UnityEngine
 			Engine.GuiButtons.Add(text);
 			return text == Pressed;
 		}
-		public static void Label(string text, params GUILayoutOption[] options) => Engine.GuiLabels.Add(text);
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void Label(string text) => Engine.GuiLabels.Add(text);
+		// Layout is not drawn.
+		public static void BeginHorizontal() { }
 		public static void EndHorizontal() { }
 	}
 

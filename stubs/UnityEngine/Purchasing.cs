@@ -5,10 +5,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum ProductType { NonConsumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum PurchaseFailureReason { PurchasingUnavailable }
 
 	public interface IPurchasingModule { }
 	public interface IStoreExtension { }
@@ -44,10 +44,9 @@ namespace UnityEngine.Purchasing
 
 	public class ProductDefinition
 	{
-		public ProductDefinition(string id, ProductType type) { this.id = id; storeSpecificId = id; this.type = type; }
+		public ProductDefinition(string id) { this.id = id; }
 		public string id { get; }
-		public string storeSpecificId { get; }
-		public ProductType type { get; }
+		public string storeSpecificId => id;
 	}
 
 	public class ProductMetadata
@@ -69,19 +68,15 @@ namespace UnityEngine.Purchasing
 		public Product WithID(string id) => All.FirstOrDefault(p => p.definition.id == id);
 	}
 
-	public class PurchaseEventArgs
-	{
-		internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
-		public Product purchasedProduct { get; }
-	}
+	public class PurchaseEventArgs { }
 
 	public class ConfigurationBuilder
 	{
 		internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
-		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+		public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			Products.Add(new ProductDefinition(id, type));
+			Products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}
@@ -109,7 +104,7 @@ namespace UnityEngine.Purchasing
 				if (TestOnlyPayNextPurchase)
 				{
 					TestOnlyPayNextPurchase = false;
-					Listener.ProcessPurchase(new PurchaseEventArgs(product));
+					Listener.ProcessPurchase(new PurchaseEventArgs());
 				}
 				else
 					Listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);

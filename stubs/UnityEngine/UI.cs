@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 	{
 		private readonly List<UnityAction> Listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) => Listeners.Add(call);
-		public void RemoveListener(UnityAction call) => Listeners.Remove(call);
 		public void RemoveAllListeners() => Listeners.Clear();
 		public void Invoke() { foreach (var call in Listeners.ToArray()) call(); }
 	}
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
 	{
 		private readonly List<UnityAction<T0>> Listeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Listeners.Remove(call);
 		public void RemoveAllListeners() => Listeners.Clear();
 		public void Invoke(T0 arg0) { foreach (var call in Listeners.ToArray()) call(arg0); }
 	}
@@ -27,14 +25,10 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
 
-	public class PointerEventData
-	{
-		public Vector2 position { get; set; }
-	}
+	public class PointerEventData { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -55,7 +49,7 @@ namespace UnityEngine.UI
 {
 	using UnityEngine.Events;
 
-	public class Graphic : Behaviour
+	public class Graphic : Component
 	{
 		public Color color { get; set; } = Color.white;
 	}
@@ -74,54 +68,36 @@ namespace UnityEngine.UI
 		public Sprite sprite { get; set; }
 	}
 
-	public class Selectable : Behaviour
+	public class Selectable : Component
 	{
 		public bool interactable { get; set; } = true;
 	}
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public UnityEvent onClick { get; } = new UnityEvent();
 	}
 
 	public class Toggle : Selectable
 	{
-		public class ToggleEvent : UnityEvent<bool> { }
 		private bool IsOn;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
 		public bool isOn { get => IsOn; set { if (IsOn == value) return; IsOn = value; onValueChanged.Invoke(value); } }
 		public void SetIsOnWithoutNotify(bool value) => IsOn = value;
 	}
 
 	public class Slider : Selectable
 	{
-		public class SliderEvent : UnityEvent<float> { }
 		private float Value;
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
-		public float value { get => Value; set { var v = Mathf.Clamp(value, minValue, maxValue); if (v == Value) return; Value = v; onValueChanged.Invoke(v); } }
-		public void SetValueWithoutNotify(float value) => Value = Mathf.Clamp(value, minValue, maxValue);
+		public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
+		// Unity's default range, 0 to 1.
+		public float value { get => Value; set { var v = Mathf.Clamp01(value); if (v == Value) return; Value = v; onValueChanged.Invoke(v); } }
+		public void SetValueWithoutNotify(float value) => Value = Mathf.Clamp01(value);
 	}
 
 	public class InputField : Selectable
 	{
-		public class OnChangeEvent : UnityEvent<string> { }
-		public class SubmitEvent : UnityEvent<string> { }
 		private string Text = "";
-		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public string text
-		{
-			get => Text;
-			set
-			{
-				var v = value ?? "";
-				if (v == Text) return;
-				Text = v;
-				onValueChanged.Invoke(v);
-			}
-		}
+		public string text { get => Text; set => Text = value ?? ""; }
 	}
 }

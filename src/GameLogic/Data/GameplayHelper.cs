@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Utils;
 
 namespace GameLogic
@@ -30,7 +29,7 @@ namespace GameLogic
 		// the running number of a sublevel over all levels, as the player sees it
 		public static string GetSublevelTotalNumber(LevelNumber levelNumber)
 		{
-			var sublevelCount = SetInfoHelper.SublevelSet.Count();
+			var sublevelCount = SetInfoHelper.SublevelSet.Count;
 			var number = SetInfoHelper.LevelSet.GetInternalIndex(levelNumber.Level) * sublevelCount + SetInfoHelper.SublevelSet.GetInternalIndex(levelNumber.Sublevel) + 1;
 			return number.ToString();
 		}

@@ -13,19 +13,9 @@ namespace GameLogic
 			Folder = folder;
 		}
 
-		public bool Exists(string file)
-		{
-			return File.Exists(Path.Combine(Folder, file));
-		}
-
 		public string ReadAllText(string file)
 		{
 			return File.ReadAllText(Path.Combine(Folder, file));
-		}
-
-		public byte[] ReadAllBytes(string file)
-		{
-			return File.ReadAllBytes(Path.Combine(Folder, file));
 		}
 
 		public void WriteAllText(string path, string contents)

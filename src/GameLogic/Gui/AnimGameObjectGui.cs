@@ -19,7 +19,7 @@ namespace GameLogic
 			Play(AnimationTriggerType.Show);
 		}
 
-		public virtual void Hide()
+		public void Hide()
 		{
 			Play(AnimationTriggerType.Hide);
 		}

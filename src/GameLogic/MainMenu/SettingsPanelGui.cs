@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace GameLogic
 {
 	// the settings window and the language window it opens

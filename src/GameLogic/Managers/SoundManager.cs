@@ -13,7 +13,7 @@ namespace GameLogic
 		private readonly System.Random Random = new System.Random();
 		private readonly SettingsManager SettingsManager;
 		private readonly GameObject GameObject;
-		public readonly MusicController MusicController;
+		private readonly MusicController MusicController;
 		private readonly Dictionary<SoundType, SoundInfo> SoundInfo;
 		private readonly Dictionary<MusicType, AudioClip[]> MusicClip;
 		private readonly List<AudioSourceInfo> AudioSourceInfoList = new List<AudioSourceInfo>();

@@ -42,6 +42,7 @@ namespace GameLogic
 			get { return DependencyList; }
 		}
 
+		// A process never waits on itself (LevelProgress passes lists that may hold it).
 		public void StartAfter(FxProcess fxProcess)
 		{
 			if (fxProcess != this)
@@ -50,10 +51,9 @@ namespace GameLogic
 			}
 		}
 
-		// A snapshot: a process never waits on itself nor on processes added later.
 		public void StartAfter(IEnumerable<FxProcess> fxProcessList)
 		{
-			foreach (var fxProcess in fxProcessList.ToList())
+			foreach (var fxProcess in fxProcessList)
 			{
 				StartAfter(fxProcess);
 			}

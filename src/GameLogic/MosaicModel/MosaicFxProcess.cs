@@ -4,7 +4,7 @@ using Utils;
 
 namespace GameLogic
 {
-	// The effects that LevelProgress asks of the mosaic screen; each keeps the values it is given.
+	// The effects that LevelProgress asks of the mosaic screen; each keeps the values of its arguments that the screen reads.
 
 	public class StartMosaicFxProcess : FxProcess
 	{
@@ -63,12 +63,10 @@ namespace GameLogic
 	public class SwitchColorFxProcess : FxProcess
 	{
 		public readonly Index1<LevelColorSlot> ColorIndex;
-		public readonly bool Instantly;
 
 		public SwitchColorFxProcess(Index1<LevelColorSlot> colorIndex, bool instantly, GroupType group) : base(group)
 		{
 			ColorIndex = colorIndex;
-			Instantly = instantly;
 		}
 	}
 
@@ -191,12 +189,10 @@ namespace GameLogic
 	public class FigureCompleteFxProcess : FxProcess
 	{
 		public readonly FigureProgress FigureProgress;
-		public readonly bool Completed;
 
 		public FigureCompleteFxProcess(FigureProgress figureProgress, bool completed)
 		{
 			FigureProgress = figureProgress;
-			Completed = completed;
 		}
 	}
 
@@ -204,13 +200,11 @@ namespace GameLogic
 	{
 		public readonly BonusType BonusType;
 		public readonly BonusState BonusState;
-		public readonly bool Animated;
 
 		public RefreshBonusFxProcess(BonusType bonusType, BonusState bonusState, bool animated, GroupType group) : base(group)
 		{
 			BonusType = bonusType;
 			BonusState = bonusState;
-			Animated = animated;
 		}
 	}
 
@@ -229,13 +223,11 @@ namespace GameLogic
 	{
 		public readonly BonusType BonusType;
 		public readonly int Value;
-		public readonly bool Animated;
 
 		public RefreshPanelFxProcess(BonusType bonusType, int value, bool animated, GroupType group) : base(group)
 		{
 			BonusType = bonusType;
 			Value = value;
-			Animated = animated;
 		}
 	}
 
@@ -244,13 +236,11 @@ namespace GameLogic
 	{
 		public readonly Index2<LevelGrid> CellCoord;
 		public readonly BonusType BonusType;
-		public readonly int Money;
 
 		public PickBonusFxProcess(Index2<LevelGrid> cellCoord, BonusType bonusType, int money)
 		{
 			CellCoord = cellCoord;
 			BonusType = bonusType;
-			Money = money;
 		}
 	}
 
@@ -334,13 +324,11 @@ namespace GameLogic
 		}
 	}
 
+	// Shows the OK button; whether the answer was right is told by QuestionResultMessageFxProcess.
 	public class QuestionResultFxProcess : FxProcess
 	{
-		public readonly bool Correct;
-
 		public QuestionResultFxProcess(bool correct)
 		{
-			Correct = correct;
 		}
 	}
 

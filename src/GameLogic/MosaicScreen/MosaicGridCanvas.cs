@@ -23,7 +23,6 @@ namespace GameLogic
 		private readonly ButtonGui EyeButton;
 		private VersionBool ButtonsAvailable;
 		private Maybe<Index1<LevelColorSlot>> FlashColorIndex;
-		private IListener Listener;
 		private float Time;
 
 		private MosaicGridCanvas(MosaicEyeController mosaicEyeController, GameObject gameObject)
@@ -59,7 +58,6 @@ namespace GameLogic
 
 		public void SetListener(IListener listener)
 		{
-			Listener = listener;
 			foreach (var pair in ColorButton.TraverseWithIndex())
 			{
 				var index = pair.Index;

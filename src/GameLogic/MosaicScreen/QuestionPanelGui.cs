@@ -56,7 +56,6 @@ namespace GameLogic
 			BadResult = new GameObjectGui(GetChild("BadResult"));
 			GoodResultCloseButton = new ButtonGui(GoodResult.GetChild("CloseButton"));
 			BadResultCloseButton = new ButtonGui(BadResult.GetChild("CloseButton"));
-			RefreshLocalization();
 		}
 
 		public static QuestionPanelGui Find(ILocalizer localizer, DataBase dataBase)
@@ -92,7 +91,8 @@ namespace GameLogic
 			}
 		}
 
-		public void RefreshLocalization()
+		// On every show, so that a language chosen during the game applies.
+		private void RefreshLocalization()
 		{
 			new TextGui(PreDialog.GetChild("Text")).SetText(Localizer.GetLocalizedText(LocalizedTextType.QuestionPreDialog));
 			new TextGui(GoodResult.GetChild("Text")).SetText(Localizer.GetLocalizedText(LocalizedTextType.QuestionGoodResult));
@@ -151,6 +151,7 @@ namespace GameLogic
 
 		private void ShowPart(GameObjectGui part)
 		{
+			RefreshLocalization();
 			foreach (var gui in new[] { PreDialog, Question, GoodResult, BadResult })
 			{
 				gui.SetActive(gui == part);

@@ -11,15 +11,9 @@ namespace GameLogic
 		private Vector3 From;
 		private Vector3 To;
 
-		public SimpleFxObject(string prefabName)
-			: this(prefabName, 1.0f)
-		{
-		}
-
-		public SimpleFxObject(string prefabName, float lifeTime)
+		public SimpleFxObject(string prefabName, float lifeTime = 1.0f)
 		{
 			GameObject = RenderHelper.CreateGameObject(prefabName);
-			From = To = GameObject.transform.position;
 			Animator = new SimpleAnimator(lifeTime);
 			Animator.Start();
 		}
@@ -30,7 +24,6 @@ namespace GameLogic
 		{
 			GameObject.transform.SetParent(parent.transform);
 			GameObject.transform.localPosition = localPosition;
-			From = To = GameObject.transform.position;
 			return this;
 		}
 

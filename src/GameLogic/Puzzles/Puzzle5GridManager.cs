@@ -12,13 +12,10 @@ namespace GameLogic
 
         readonly PuzzleTileSelection PuzzleTileSelection;
 
-        readonly PuzzleTileRender PuzzleBackgrounRender;
-
         public Puzzle5GridManager(Puzzle5Progress puzzle5Progress, AssetBundleManager assetBundleManager) : base(puzzle5Progress, assetBundleManager) {
             PuzzleTile = new Array2<RightCoord, Puzzle5TileRender>(PuzzleProgress.SetInfoRight);
 
-            PuzzleBackgrounRender = CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle5Progress.StartSettings.LevelIndex);
-            PuzzleBackgrounRender.SetColliderEnabled(false);
+            CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle5Progress.StartSettings.LevelIndex).SetColliderEnabled(false);
 
             PuzzleTileSelection = new PuzzleTileSelection(PuzzleGameObject);
             PuzzleTileSelection.Color = PuzzleTileSelection.GreedColor;

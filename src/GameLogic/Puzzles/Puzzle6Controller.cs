@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DataBaseLib;
 using UnityEngine;
-using Utils;
 
 namespace GameLogic
 {

@@ -1,5 +1,4 @@
 using System;
-using DataBaseLib;
 using Utils;
 
 namespace GameLogic

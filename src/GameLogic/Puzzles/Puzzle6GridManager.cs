@@ -10,13 +10,10 @@ namespace GameLogic
 
         readonly PuzzleTileSelection PuzzleTileSelection;
 
-        readonly PuzzleTileRender PuzzleBackgrounRender;
-
         public Puzzle6GridManager(Puzzle6Progress puzzle6Progress, AssetBundleManager assetBundleManager) : base(puzzle6Progress, assetBundleManager) {
             PuzzleTile = new Array2<RightCoord, Puzzle6TileRender>(PuzzleProgress.SetInfoRight);
 
-            PuzzleBackgrounRender = CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle6Progress.StartSettings.LevelIndex);
-            PuzzleBackgrounRender.SetColliderEnabled(false);
+            CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle6Progress.StartSettings.LevelIndex).SetColliderEnabled(false);
 
             PuzzleTileSelection = new PuzzleTileSelection(PuzzleGameObject);
             PuzzleTileSelection.Color = PuzzleTileSelection.GreedColor;
@@ -39,10 +36,6 @@ namespace GameLogic
                 tile.OnUpdate(elapse);
             }
             PuzzleTileSelection.OnUpdate(elapse);
-        }
-
-        public Puzzle6TileRender GetPuzzleTile(Index2<RightCoord> coord) {
-            return PuzzleTile[coord];
         }
 
         protected override IEnumerable<Puzzle6TileRender> TraversePuzzleTile() {

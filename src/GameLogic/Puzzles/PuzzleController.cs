@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils;
 
 namespace GameLogic
 {
@@ -71,8 +70,7 @@ namespace GameLogic
 
         protected abstract string GetPuzzleDesription();
 
-        protected virtual void OnWin() {
-        }
+        protected abstract void OnWin();
 
         // Moves are made while the puzzle is unsolved and no panel covers it.
         protected bool Enable {

@@ -1,4 +1,3 @@
-using DataBaseLib;
 using UnityEngine;
 using Utils;
 

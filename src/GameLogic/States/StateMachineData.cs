@@ -19,7 +19,6 @@ namespace GameLogic
 		public readonly CheatManager CheatManager;
 		public readonly WebManager WebManager;
 		public readonly SoundManager SoundManager;
-		public readonly MusicController MusicController;
 		public readonly FocusManager FocusManager;
 
 		public StateMachineData(
@@ -53,7 +52,6 @@ namespace GameLogic
 			CheatManager = cheatManager;
 			WebManager = webManager;
 			SoundManager = soundManager;
-			MusicController = soundManager.MusicController;
 			FocusManager = focusManager;
 		}
 
