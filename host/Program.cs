@@ -15,18 +15,29 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "MosaicHost");
+			var cheats = false;
 			for (var i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--data")
 					Application.persistentDataPath = Path.GetFullPath(args[++i]);
 				else if (args[i] == "--resources")
-					Resources.Folder = Path.GetFullPath(args[++i]);
+					Resources.Folder = Path.TrimEndingDirectorySeparator(Path.GetFullPath(args[++i]));
 				else if (args[i] == "--mobile")
 					Application.platform = RuntimePlatform.Android;
+				else if (args[i] == "--cheats")
+					cheats = true;
 			}
-			Console.WriteLine("data: " + Application.persistentDataPath + ", resources: " + Resources.Folder + ", platform: " + Application.platform);
+			// the game reads its levels from Application.dataPath + "/Resources", as in Unity
+			if (Path.GetFileName(Resources.Folder) != "Resources")
+			{
+				Console.WriteLine("--resources: the folder must be named Resources, not " + Resources.Folder);
+				return 1;
+			}
+			Console.WriteLine("data: " + Application.persistentDataPath + ", resources: " + Resources.Folder + ", platform: " + Application.platform + (cheats ? ", cheats" : ""));
 
-			new GameObject("StartMono").AddComponent<GameLogic.StartMono>();
+			// the start's inspector fields
+			var start = new GameObject("StartMono").AddComponent<GameLogic.StartMono>();
+			start.CheatEnabled = start.SuperCheatEnabled = cheats;
 			Frame();
 			string line;
 			while (!Application.QuitRequested && (line = Console.ReadLine()) != null)

@@ -140,13 +140,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		// The box that the object's scale spans around its position.
-		internal bool Contains(Vector3 point)
-		{
-			var p = transform.position;
-			var s = transform.lossyScale;
-			return Mathf.Abs(point.x - p.x) <= Mathf.Abs(s.x) / 2f && Mathf.Abs(point.y - p.y) <= Mathf.Abs(s.y) / 2f;
-		}
 	}
 
 	public sealed class CanvasGroup : Component

@@ -76,8 +76,7 @@ namespace UnityEngine
 			}
 		}
 
-		// The UI object under the mouse (the topmost Graphic or Selectable with a pointer handler) gets enter/exit;
-		// the nearest object whose enabled collider is under the mouse gets OnMouseOver.
+		// The UI object under the mouse (the topmost Graphic or Selectable with a pointer handler) gets enter/exit.
 		private static void SendPointerEvents()
 		{
 			var world = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -94,10 +93,6 @@ namespace UnityEngine
 					foreach (var handler in hovered.GetComponents<IPointerEnterHandler>())
 						handler.OnPointerEnter(data);
 			}
-			var over = Roots.SelectMany(r => r.GetComponentsInChildren<Collider>()).Where(c => c.enabled && c.Contains(world)).OrderBy(c => c.transform.position.z).FirstOrDefault();
-			if (over != null)
-				foreach (var mb in over.gameObject.GetComponents<MonoBehaviour>())
-					mb.Send("OnMouseOver");
 		}
 
 		private static bool IsLive(MonoBehaviour mb) => mb.gameObject.activeInHierarchy;

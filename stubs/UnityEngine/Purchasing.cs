@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP: a store that answers unpaid. Initialize succeeds, every purchase fails, restoring restores nothing.
+// Stand-in for Unity IAP: a store that answers unpaid. Initialize succeeds, a purchase fails unless a test's own call (TestOnlyPayNextPurchase) makes the next one pay, restoring restores nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -20,7 +20,7 @@ namespace Game.Tests
 		[Fact]
 		public void CheatsCompleteLevelsSwitchLanguageAndResetProfiles()
 		{
-			var game = new GameRun(mobile: true).CreateProfile("Ann");
+			var game = new GameRun(mobile: true, cheats: true).CreateProfile("Ann");
 			Cheat(game, "Complete all levels");
 			game.Click("MainPanelGui/StoreButton");
 			Assert.True(game.Active("StorePanelGui/AchievementSlot_1/Mark"));
@@ -30,14 +30,14 @@ namespace Game.Tests
 			Assert.Equal("Привет, Ann!", game.Text(Greeting));
 
 			Cheat(game, "Reset current profile");
-			game = new GameRun(mobile: true, dataFolder: game.DataFolder);
+			game = new GameRun(mobile: true, dataFolder: game.DataFolder, cheats: true);
 			Assert.Equal("Привет, Vasya!", game.Text(Greeting));
 			game.Click("MainPanelGui/StoreButton");
 			Assert.Equal("0", game.Text("StorePanelGui/MoneyText"));
 			game.Click("StorePanelGui/BackButton");
 
 			Cheat(game, "Reset all profiles");
-			game = new GameRun(mobile: true, dataFolder: game.DataFolder);
+			game = new GameRun(mobile: true, dataFolder: game.DataFolder, cheats: true);
 			Assert.True(game.Active("ProfilePanelGui/NewProfilePanel"));
 		}
 
@@ -47,6 +47,8 @@ namespace Game.Tests
 		public void EditorEditsAndSavesLevelsAndTestPlaysThem()
 		{
 			var game = new GameRun().CreateProfile("debugtester");
+			Assert.Empty(Engine.GuiButtons); // a player's build: no cheats, no tester buttons
+			game = new GameRun(dataFolder: game.DataFolder, cheats: true);
 			var levels = Path.Combine(Resources.Folder, "Levels");
 			string Level(string name) => Path.Combine(levels, name + ".txt");
 			var list = File.ReadAllLines(Level("LevelList"));

@@ -15,14 +15,16 @@ namespace Game.Tests
 	{
 		public readonly string DataFolder;
 
-		public GameRun(bool mobile = false, string dataFolder = null)
+		// cheats: the start's inspector fields, which the host sets with --cheats
+		public GameRun(bool mobile = false, string dataFolder = null, bool cheats = false)
 		{
 			Engine.Reset();
 			DataFolder = dataFolder ?? NewFolder();
 			Application.persistentDataPath = DataFolder;
 			Application.platform = mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
 			Resources.Folder = CopyResources();
-			new GameObject("StartMono").AddComponent<StartMono>();
+			var start = new GameObject("StartMono").AddComponent<StartMono>();
+			start.CheatEnabled = start.SuperCheatEnabled = cheats;
 			Frames(2);
 		}
 

@@ -8,9 +8,9 @@ namespace Game.Tests
 		public static string Box(int sublevel) => "LevelBoxContainerGui/Container/LevelBoxGui#" + (9 - sublevel);
 
 		// A new player past the difficulty panel, in the level menu of level 1.
-		public static GameRun Open()
+		public static GameRun Open(bool cheats = false)
 		{
-			var game = new GameRun().CreateProfile("Alice");
+			var game = new GameRun(cheats: cheats).CreateProfile("Alice");
 			game.Click("MainPanelGui/PlayButton");
 			game.Click("DifficultyPanelGui/NormalButton");
 			game.Seconds(1);

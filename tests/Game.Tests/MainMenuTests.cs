@@ -120,6 +120,12 @@ namespace Game.Tests
 			Assert.True(game.Active("LevelBoxContainerGui"));
 			game = new GameRun(false, game.DataFolder);
 			Assert.False(game.Find("UiMenuLayoutGui/ExpertModeToggle").GetComponent<Toggle>().isOn);
+			game.Click("MainPanelGui/SettingsButton");
+			game.Click(Settings + "DifficultyButton");
+			Assert.True(game.Active("DifficultyPanelGui/EasyButton/Selection"));
+			Assert.False(game.Active("DifficultyPanelGui/NormalButton/Selection"));
+			game.Click("DifficultyPanelGui/EasyButton");
+			game.Click(Settings + "OkButton");
 			game.Click("MainPanelGui/PlayButton");
 			Assert.False(game.Active("DifficultyPanelGui"));
 			Assert.True(game.Active("LevelBoxContainerGui"));

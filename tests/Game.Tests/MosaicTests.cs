@@ -19,12 +19,15 @@ namespace Game.Tests
 
 		private static string Cell(int row, int column) => "GridCenter/Grid/CellEmptyPref#" + (2 * (row * 5 + column) + 1);
 
+		// Where the crystals stand on the grid.
+		private static string[] Crystals(GameRun game) => game.Find("GridCenter/Grid").GetComponentsInChildren<Transform>().Where(t => t.name == "CellColorPref").Select(t => t.position.ToString()).OrderBy(p => p).ToArray();
+
 		private static int Count(GameRun game, string name) => game.Find("GridCenter/Grid").GetComponentsInChildren<Transform>().Count(t => t.name == name);
 
 		// A new player in the first sublevel, past its welcome dialogue.
-		private static GameRun Play()
+		private static GameRun Play(bool cheats = false)
 		{
-			var game = LevelMenuTests.Open();
+			var game = LevelMenuTests.Open(cheats);
 			game.Click(LevelMenuTests.Box(1));
 			game.Seconds(2);
 			game.Click("DialoguePanelGui/OkButton");
@@ -78,7 +81,7 @@ namespace Game.Tests
 		[Fact]
 		public void BotMovesWinWithStarsPickUpHeartsAndSaveTheMoney()
 		{
-			var game = Play();
+			var game = Play(cheats: true);
 			for (var i = 0; i < 100 && !game.Active("WinResultPanelGui/OkButton"); i++)
 			{
 				game.Key(KeyCode.B);
@@ -101,7 +104,7 @@ namespace Game.Tests
 		[Fact]
 		public void LosingOffersAQuestionAWrongAnswerRestartsARightOneRestoresTheLives()
 		{
-			var game = Play();
+			var game = Play(cheats: true);
 			foreach (var cell in EmptyCells)
 				game.Mouse(Cell(cell[0], cell[1]));
 			game.Seconds(2);
@@ -147,7 +150,7 @@ namespace Game.Tests
 		[Fact]
 		public void BonusesFilledByTheCheatOpenCellsEyeAreaFillAndBlast()
 		{
-			var game = Play();
+			var game = Play(cheats: true);
 			game.Gui("Cheats");
 			game.Gui("Fill bonuses");
 			game.Click("MosaicRightPanelGui/EyeButton");
@@ -166,9 +169,13 @@ namespace Game.Tests
 			game.Seconds(3);
 			Assert.True(Count(game, "CellColorPref") > opened);
 
+			// Blast throws the crystals around the centre to unopened cells of their colour (the Eye left some far from it)
+			var crystals = Crystals(game);
 			game.Click("MosaicRightPanelGui/BlastButton");
 			game.Mouse(Cell(2, 2));
 			game.Seconds(3);
+			Assert.Equal(crystals.Length, Crystals(game).Length);
+			Assert.NotEqual(crystals, Crystals(game));
 			Assert.False(game.Active("MosaicRightPanelGui/BlastButton/Ready"));
 			Assert.Equal("3", game.Text("MosaicRightPanelGui/LifeText"));
 		}

@@ -93,7 +93,7 @@ namespace Game.Tests
 		// A player who has done everything but this level's puzzle: all completed by the cheat, then the puzzle reopened.
 		private static GameRun OpenPuzzle(int level)
 		{
-			var game = new GameRun().CreateProfile("Ann");
+			var game = new GameRun(cheats: true).CreateProfile("Ann");
 			game.Gui("Cheats");
 			game.Gui("Complete all levels");
 			var profile = Profile(game);

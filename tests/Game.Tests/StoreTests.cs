@@ -14,7 +14,7 @@ namespace Game.Tests
 		[Fact]
 		public void MoneyBuysBonusUpgradesAndItemsAndAchievementsAreShown()
 		{
-			var game = new GameRun().CreateProfile("Ann");
+			var game = new GameRun(cheats: true).CreateProfile("Ann");
 			game.Click("MainPanelGui/StoreButton");
 			Assert.Equal(0, Money(game));
 			Assert.True(game.Active(Store + "StoreText"));
@@ -50,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockAllIsOfferedOnMobileAndGoneOnlyOncePaid()
 		{
-			var game = new GameRun(mobile: true).CreateProfile("Ann");
+			var game = new GameRun(mobile: true, cheats: true).CreateProfile("Ann");
 			game.Click("MainPanelGui/StoreButton");
 			Assert.Equal("$0.99", game.Text(Store + "UnlockButton/Text"));
 			game.Click(Store + "UnlockButton");

@@ -9,8 +9,9 @@ namespace GameLogic
 		private const string LevelPath = "Levels/";
 		private const string ResourcesFolder = "/Resources";
 
-		public bool CheatEnabled = true;
-		public bool SuperCheatEnabled = true;
+		// set in the scene's inspector: off in a player's build
+		public bool CheatEnabled;
+		public bool SuperCheatEnabled;
 
 		private StateMachine StateMachine;
 

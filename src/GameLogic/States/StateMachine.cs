@@ -96,7 +96,6 @@ namespace GameLogic
 			}
 			DialoguePanelGui.OnUpdate(elapse);
 			TooltipPanelGui.OnUpdate(elapse);
-			// the engine reports the mouse over scene buttons (OnMouseOver) before Update
 			StateMachineData.FocusManager.OnFrameEnd();
 			StateMachineData.FocusManager.OnFrameStart();
 			StateMachineData.SoundManager.OnUpdate(elapse);
@@ -106,7 +105,9 @@ namespace GameLogic
 
 		public void OnGui()
 		{
-			State.OnGui();
+			// the states' IMGUI (the debugtester buttons, the editor) is for testers, as the cheats are
+			if (StateMachineData.CheatManager.CheatEnabled)
+				State.OnGui();
 			StateMachineData.CheatManager.OnGui(State);
 		}
 
