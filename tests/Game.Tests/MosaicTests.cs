@@ -174,8 +174,9 @@ namespace Game.Tests
 			game.Click("MosaicRightPanelGui/BlastButton");
 			game.Mouse(Cell(2, 2));
 			game.Seconds(3);
-			Assert.Equal(crystals.Length, Crystals(game).Length);
-			Assert.NotEqual(crystals, Crystals(game));
+			var thrown = Crystals(game);
+			Assert.Equal(crystals.Length, thrown.Length);
+			Assert.NotEqual(crystals, thrown);
 			Assert.False(game.Active("MosaicRightPanelGui/BlastButton/Ready"));
 			Assert.Equal("3", game.Text("MosaicRightPanelGui/LifeText"));
 		}
