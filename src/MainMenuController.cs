@@ -369,7 +369,7 @@ namespace GameLogic {
             ZtmlPanelGui.SetVisible(false, false);
             StateMachineData.ProfileManager.Create(playerName);
             RefreshProfile();
-            OnEnter(NeedClosePanel ? AnimationTriggerType.Show : AnimationTriggerType.ShowInstantly, AnimationTriggerType.Hide, AnimationTriggerType.Hide);
+            OnEnter(NeedClosePanel ? AnimationTriggerType.Show : AnimationTriggerType.Hide, AnimationTriggerType.Hide, AnimationTriggerType.Hide);
         }
 
         public void OnProfileProfileButtonClick(Index1<ProfileSet> index) {

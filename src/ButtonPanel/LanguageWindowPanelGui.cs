@@ -111,6 +111,10 @@ namespace GameLogic
             {
                 CurrentLanguageIndex.Set(CurrentLanguageIndex.CurrentInt + 1);
             }
+            while (SelectedLanguageIndex.CurrentInt - CurrentLanguageIndex.CurrentInt < -1)
+            {
+                CurrentLanguageIndex.Set(CurrentLanguageIndex.CurrentInt - 1);
+            }
             RefreshButtonVisible();
         }
 

@@ -125,7 +125,13 @@ namespace UnityEngine
 	public class Animator : Component
 	{
 		public readonly List<string> Triggers = new List<string>();
-		public void SetTrigger(string name) => Triggers.Add(name);
+		// The scenes' clips are not written: a Hide clip ends at once, with its object hidden.
+		public void SetTrigger(string name)
+		{
+			Triggers.Add(name);
+			if (name == "Hide")
+				gameObject.SetActive(false);
+		}
 	}
 
 	// Screen and world coincide: one world unit is one pixel.

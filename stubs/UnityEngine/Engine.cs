@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<AudioSource> PlayingAudio = new List<AudioSource>();
 		private static bool QuitSent;
+		internal static bool SceneLoadRequested;
 		private static GameObject Hovered;
 
 		public static IReadOnlyList<GameObject> RootObjects => Roots;
@@ -74,6 +75,13 @@ namespace UnityEngine
 				foreach (var mb in Behaviours.ToList())
 					mb.Send("OnApplicationQuit");
 			}
+			if (SceneLoadRequested)
+			{
+				SceneLoadRequested = false;
+				foreach (var root in Roots.ToArray())
+					if (!root.KeptOnLoad)
+						Object.Destroy(root);
+			}
 		}
 
 		// The UI object under the mouse (the topmost Graphic or Selectable with a pointer handler) gets enter/exit.
@@ -118,6 +126,7 @@ namespace UnityEngine
 			Application.QuitRequested = false;
 			Application.OpenedUrls.Clear();
 			QuitSent = false;
+			SceneLoadRequested = false;
 			Hovered = null;
 			Purchasing.UnityPurchasing.TestOnlyPayNextPurchase = false;
 		}

@@ -35,12 +35,11 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		// Destroys at once every root object not kept by Object.DontDestroyOnLoad; the scene itself is the objects the game then finds.
+		// As in Unity, the scene loads at the end of the frame (Engine.Frame): then every root object not kept by
+		// Object.DontDestroyOnLoad is destroyed, those made since the call too; the scene itself is the objects the game then finds.
 		public static void LoadScene(string sceneName)
 		{
-			foreach (var root in Engine.Roots.ToArray())
-				if (!root.KeptOnLoad)
-					Object.Destroy(root);
+			Engine.SceneLoadRequested = true;
 		}
 	}
 }

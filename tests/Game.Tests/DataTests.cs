@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GameLogic;
@@ -34,14 +35,45 @@ namespace Game.Tests
 			Assert.Equal(3, loaded.GetSublevelStarLogic(ProgressTests.At(1, 6)));
 		}
 
+		// Under a locale that writes 0,5 the files keep their dots; a caption may hold spaces or be empty.
 		[Fact]
-		public void LevelsSavedByLevelDataBaseReadBackAsShipped()
+		public void LevelsAndThePaletteSavedReadBackAsShipped()
 		{
-			var shipped = new LevelDataBase(new ResourceFileLoader(GameRun.SourceResources()), "Levels/");
-			var copy = new ResourceFileLoader(GameRun.CopyResources());
-			new LevelDataBase(copy, "Levels/").Save();
-			var saved = new LevelDataBase(copy, "Levels/");
-			Assert.Equal(shipped.LevelList.Select(Describe(shipped)), saved.LevelList.Select(Describe(saved)));
+			var locale = CultureInfo.CurrentCulture;
+			var commaLocale = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			commaLocale.NumberFormat.NumberDecimalSeparator = ",";
+			commaLocale.NumberFormat.NumberGroupSeparator = ".";
+			CultureInfo.CurrentCulture = commaLocale;
+			try
+			{
+				var shipped = new LevelDataBase(new ResourceFileLoader(GameRun.SourceResources()), "Levels/");
+				var folder = GameRun.CopyResources();
+				var copy = new ResourceFileLoader(folder);
+				new LevelDataBase(copy, "Levels/").Save();
+				var saved = new LevelDataBase(copy, "Levels/");
+				Assert.Equal(shipped.LevelList.Select(Describe(shipped)), saved.LevelList.Select(Describe(saved)));
+
+				var shippedPalette = new PaletteData(new ResourceFileLoader(GameRun.SourceResources()), "Levels/palette.txt");
+				var slot = new Index1<PaletteSlot>(5);
+				Assert.Equal(0.1f, shippedPalette.GetColor(slot).r, 4);
+				new PaletteData(copy, "Levels/palette.txt").SetColor(slot, new UnityEngine.Color(0.5f, 0.25f, 0.75f, 1f));
+				Assert.Equal(new UnityEngine.Color(0.5f, 0.25f, 0.75f, 1f), new PaletteData(copy, "Levels/palette.txt").GetColor(slot));
+
+				foreach (var (level, caption) in new[] { ("level_1_1", "Red apple"), ("level_1_2", "") })
+				{
+					var file = Path.Combine(folder, "Levels", level + ".txt");
+					File.WriteAllLines(file, File.ReadAllLines(file).Skip(1).Prepend("caption " + caption));
+				}
+				new LevelDataBase(copy, "Levels/").Save();
+				var captions = new LevelDataBase(copy, "Levels/");
+				Assert.Equal("Red apple", captions.Get(ProgressTests.At(1, 1)).LevelData.Caption);
+				Assert.Equal("", captions.Get(ProgressTests.At(1, 2)).LevelData.Caption);
+				Assert.Equal(Describe(saved)(ProgressTests.At(1, 3)), Describe(captions)(ProgressTests.At(1, 3)));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = locale;
+			}
 		}
 
 		private static System.Func<LevelNumber, string> Describe(LevelDataBase levelDataBase) => levelNumber =>

@@ -82,7 +82,7 @@ namespace Game.Tests
 			Frames(1);
 			Assert.Contains(label, Engine.GuiButtons);
 			Engine.PressGui(label);
-			Frames(2);
+			Frames(3); // pressed in the first (OnGUI), a new state's scene loads in the second
 		}
 
 		public void Key(KeyCode key)

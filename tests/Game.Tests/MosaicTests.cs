@@ -181,6 +181,23 @@ namespace Game.Tests
 			Assert.Equal("3", game.Text("MosaicRightPanelGui/LifeText"));
 		}
 
+		// A cell that Blasts reach twice draws a trail each time: the first trail's removal ends with it.
+		[Fact]
+		public void ACellBlastedTwiceDrawsItsTrailEachTime()
+		{
+			new GameRun();
+			var cell = new MosaicCellRender(new ResourceReferenceManager(), new Index2<LevelGrid>(0, 0), new MosaicEyeController(), new GameObject("Grid"));
+			for (var blast = 0; blast < 2; blast++)
+			{
+				cell.BlastMoveColor(new Index2<LevelGrid>(2, 2), new Index1<PaletteSlot>(1), Color.white, new Vector3(0, 1, 0));
+				cell.OnUpdate(0, 1f / 60f, Vector2.zero, false);
+				Assert.True(cell.TrailGameObject != null);
+				for (var frame = 0; frame < 180; frame++)
+					cell.OnUpdate(0, 1f / 60f, Vector2.zero, false);
+				Assert.True(cell.TrailGameObject == null);
+			}
+		}
+
 		[Fact]
 		public void SettingsInGameShowInstructionsChangeTheDifficultyAfterAConfirmAndLeave()
 		{

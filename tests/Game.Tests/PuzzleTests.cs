@@ -39,6 +39,20 @@ namespace Game.Tests
 			Assert.Equal(money + reward, (int)profile["money"]);
 		}
 
+		// Puzzle 7: a drag let go outside the grid ends there, and its tile's selection goes.
+		[Fact]
+		public void ADragLetGoOutsideTheGridEnds()
+		{
+			var game = OpenPuzzle(4);
+			game.Down(TilePath(Read(game), 0));
+			game.Frames(2);
+			Assert.True(game.Active("Puzzle/Selection"));
+			UnityEngine.Engine.MoveMouse(new UnityEngine.Vector3(-5000, -5000, 0));
+			game.Up();
+			game.Seconds(0.5f);
+			Assert.False(game.Active("Puzzle/Selection"));
+		}
+
 		// The rules under the mouse, on the puzzles' own classes: a piece goes only to a neighbouring cell (puzzle 4 only into
 		// the hole), a group of glued lines only inside the grid, the lines are solved when sorted, and the shuffles can be solved.
 		[Fact]

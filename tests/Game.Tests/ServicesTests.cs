@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using DataBaseLib;
 using GameLogic;
 using UnityEngine;
@@ -77,21 +79,21 @@ namespace Game.Tests
 			var answers = new Dictionary<string, (string, bool)>();
 			var start = DateTime.Now;
 			foreach (var (path, type) in new[] { ("get", WebRequestType.Get), ("post", WebRequestType.Post), ("missing", WebRequestType.Get), ("slow", WebRequestType.Post) })
-				web.Request(url + path, new Dictionary<string, string> { { "a", "1" }, { "b", "x" } }, type, (text, ok) => answers[path] = (text, ok));
+				web.Request(url + path, new Dictionary<string, string> { { "a", "1" }, { "b", "x y&z" } }, type, (text, ok) => answers[path] = (text, ok));
 			while (answers.Count < 4 && DateTime.Now - start < TimeSpan.FromSeconds(10))
 			{
 				web.OnUpdate();
 				Thread.Sleep(20);
 			}
-			Assert.Equal(("GET a=1&b=x", true), answers["get"]);
-			Assert.Equal(("POST a=1&b=x", true), answers["post"]);
+			Assert.Equal(("GET a=1, b=x y&z", true), answers["get"]);
+			Assert.Equal(("POST a=1, b=x y&z", true), answers["post"]);
 			Assert.False(answers["missing"].Item2);
 			Assert.Contains("404", answers["missing"].Item1);
 			Assert.Equal(("Time is over", false), answers["slow"]);
 			Assert.True(DateTime.Now - start > TimeSpan.FromSeconds(5));
 		}
 
-		// Echoes the method and the parameters; "missing" is not found, "slow" is never answered.
+		// Echoes the method and the parameters as the server reads them; "missing" is not found, "slow" is never answered.
 		private static void Answer(HttpListenerContext context)
 		{
 			var path = context.Request.Url.AbsolutePath;
@@ -99,7 +101,8 @@ namespace Game.Tests
 				return;
 			var query = context.Request.HttpMethod == "POST" ? new StreamReader(context.Request.InputStream).ReadToEnd() : context.Request.Url.Query.TrimStart('?');
 			context.Response.StatusCode = path == "/missing" ? 404 : 200;
-			var body = Encoding.UTF8.GetBytes(context.Request.HttpMethod + " " + query);
+			var fields = HttpUtility.ParseQueryString(query);
+			var body = Encoding.UTF8.GetBytes(context.Request.HttpMethod + " " + string.Join(", ", fields.AllKeys.Select(key => key + "=" + fields[key])));
 			context.Response.OutputStream.Write(body);
 			context.Response.Close();
 		}

@@ -178,7 +178,7 @@ namespace GameLogic
 		// the current level colour takes the selected palette colour
 		public void OnPaletteSelectButtonClick()
 		{
-			if (PalettePanelGui.SelectedColorButtonIndex.IsJust)
+			if (CurrentLevel != null && GameplayHelper.NotEmptyColor(CurrentColor) && PalettePanelGui.SelectedColorButtonIndex.IsJust)
 			{
 				CurrentLevel.LevelData.ColorCrystalArray.Set(CurrentColor, PalettePanelGui.GetSelectedColorCrystal());
 				CurrentLevel.LevelData.ExistChanges = true;

@@ -26,7 +26,9 @@ namespace GameLogic
 
 		public void Play(AnimationTriggerType type)
 		{
-			SetActive(type != AnimationTriggerType.Hide);
+			// the Hide clip plays on the shown object, and hides it
+			if (type != AnimationTriggerType.Hide)
+				SetActive(true);
 			AnimatorHelper.SetTrigger(Animator, type);
 		}
 	}

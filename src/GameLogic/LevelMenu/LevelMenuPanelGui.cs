@@ -54,7 +54,8 @@ namespace GameLogic
 
 		private static void Play(AnimButtonGui button, AnimationTriggerType animation)
 		{
-			button.SetActive(animation != AnimationTriggerType.Hide);
+			if (animation != AnimationTriggerType.Hide)
+				button.SetActive(true);
 			AnimatorHelper.SetTrigger(button.GameObject.GetComponent<Animator>(), animation);
 		}
 

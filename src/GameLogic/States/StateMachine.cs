@@ -15,6 +15,7 @@ namespace GameLogic
 		private Func<State> NextState;
 		private string NextSceneName;
 		private MusicType NextMusicType;
+		private bool SceneLoading;
 
 		public StateMachine(StateMachineData stateMachineData)
 		{
@@ -53,7 +54,7 @@ namespace GameLogic
 			SetState("Editor", MusicType.Menu, () => new EditorState(StateMachineData, this));
 		}
 
-		// each state has its scene; as in a scene load, the new state starts with the next frame
+		// each state has its scene; the scene loads at the end of the frame that leaves the old state, and the new state starts in the next
 		private void SetState(string sceneName, MusicType musicType, Func<State> createState)
 		{
 			NextSceneName = sceneName;
@@ -64,14 +65,20 @@ namespace GameLogic
 		private void EnterNextState()
 		{
 			var createState = NextState;
-			NextState = null;
 			var closeButtonAnimation = AnimationTriggerType.Show;
 			if (State != null)
 			{
-				State.OnExit(true, true, true);
-				SceneManager.LoadScene(NextSceneName);
+				if (!SceneLoading)
+				{
+					State.OnExit(true, true, true);
+					SceneManager.LoadScene(NextSceneName);
+					SceneLoading = true;
+					return;
+				}
+				SceneLoading = false;
 				closeButtonAnimation = AnimationTriggerType.ShowInstantly;
 			}
+			NextState = null;
 			DialoguePanelGui.SetVisible(false, true);
 			TooltipPanelGui.SetVisible(false, true);
 			State = createState();
@@ -87,7 +94,8 @@ namespace GameLogic
 			if (NextState != null)
 				EnterNextState();
 			RefreshLanguage();
-			State.OnUpdate(elapse);
+			if (!SceneLoading)
+				State.OnUpdate(elapse);
 			var blackZtmlPanelGui = State.GetBlackZtmlPanelGui();
 			if (blackZtmlPanelGui != null)
 			{

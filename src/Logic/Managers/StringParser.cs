@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Utils;
 
 namespace GameLogic {
@@ -24,7 +25,7 @@ namespace GameLogic {
 
 		public float ReadFloat() {
 			var text = ReadString();
-			return float.Parse(text);
+			return float.Parse(text, CultureInfo.InvariantCulture);
 		}
 
 		public string ReadString() {
@@ -35,6 +36,21 @@ namespace GameLogic {
 			while (end < Content.Length && EmptyChar(Content[end]))
 				end++;
 			Position = end;
+			return result;
+		}
+
+		// The rest of the line after the last token read, spaces kept; empty when that token ended its line.
+		public string ReadLine() {
+			var start = Position;
+			while (start > 0 && Content[start - 1] != '\n' && EmptyChar(Content[start - 1]))
+				start--;
+			if (start > 0 && Content[start - 1] == '\n')
+				return string.Empty;
+			var end = Content.IndexOf('\n', Position);
+			var result = Content.Substring(Position, (end < 0 ? Content.Length : end) - Position).TrimEnd();
+			Position += result.Length;
+			while (Position < Content.Length && EmptyChar(Content[Position]))
+				Position++;
 			return result;
 		}
 

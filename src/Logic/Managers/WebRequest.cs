@@ -29,7 +29,7 @@ namespace GameLogic {
 				foreach (var param in paramList) {
 					if (!first)
 						url += "&";
-					url += param.Key + "=" + param.Value;
+					url += Uri.EscapeDataString(param.Key) + "=" + Uri.EscapeDataString(param.Value);
 					first = false;
 				}
 				Request = new WWW(url);

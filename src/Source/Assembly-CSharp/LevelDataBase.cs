@@ -116,7 +116,7 @@ namespace GameLogic
 			var caption = ".";
 			if (reader.TryReadString(CaptionToken))
 			{
-				caption = reader.ReadString();
+				caption = reader.ReadLine();
 			}
 			reader.ReadString(RowToken);
 			var rowNumber = reader.ReadInt();

@@ -65,10 +65,13 @@ namespace GameLogic
                             }
                         }
                     }
-                } else if (Drag && !Input.GetMouseButton(0)) {
-                    Drag = false;
-                    GridManager.HideSelection();
                 }
+            }
+
+            // released anywhere, inside the grid or out of it
+            if (Drag && !Input.GetMouseButton(0)) {
+                Drag = false;
+                GridManager.HideSelection();
             }
         }
     }

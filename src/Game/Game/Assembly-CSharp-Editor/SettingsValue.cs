@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -156,12 +157,12 @@ namespace GameLogic
 
 		protected override string Serialize(float value)
 		{
-			return value.ToString();
+			return value.ToString(CultureInfo.InvariantCulture);
 		}
 
 		protected override float Deserialize(string value)
 		{
-			return float.Parse(value);
+			return float.Parse(value, CultureInfo.InvariantCulture);
 		}
 	}
 

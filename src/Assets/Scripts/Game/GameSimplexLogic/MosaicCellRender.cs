@@ -203,6 +203,7 @@ namespace GameLogic
 
 				if (TrailDestroyTimer < 0)
 				{
+					NeedDestroyTrail = false;
 					if (TrailGameObject != null)
 					{
 						RenderHelper.DestroyGameObject(TrailGameObject);
@@ -304,6 +305,9 @@ namespace GameLogic
 			{
 				RenderHelper.DestroyGameObject(CellEmptyGameObject);
 				RenderHelper.DestroyGameObject(CellColorGameObject);
+				RenderHelper.DestroyGameObject(CellDotGameObject);
+				RenderHelper.DestroyGameObject(CellDotEmptyGameObject);
+				RenderHelper.DestroyGameObject(CellMistakeGameObject);
 				Destroyed = true;
 			}
 		}

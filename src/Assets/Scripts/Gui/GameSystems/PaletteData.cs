@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using DataBaseLib;
 using UnityEngine;
@@ -51,7 +52,7 @@ namespace GameLogic
 
 		public void Save()
 		{
-			var textWriter = new StringWriter();
+			var textWriter = new StringWriter(CultureInfo.InvariantCulture);
 			
 			foreach (var pair in Color.TraverseWithIndex())
 			{

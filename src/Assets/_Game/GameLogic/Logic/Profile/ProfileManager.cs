@@ -192,6 +192,10 @@ namespace GameLogic
             {
                 SettingsManager.CurrentProfileIndex = SetInfoHelper.ProfileSet.MinIndex;
             }
+            else if (CompareHelper.Greater(SettingsManager.CurrentProfileIndex, profileIndex))
+            {
+                SettingsManager.CurrentProfileIndex = SettingsManager.CurrentProfileIndex.Plus(-1);
+            }
         }
 
         public void Reset()
