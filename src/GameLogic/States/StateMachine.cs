@@ -64,7 +64,6 @@ namespace GameLogic
 
 		private void EnterNextState()
 		{
-			var createState = NextState;
 			var closeButtonAnimation = AnimationTriggerType.Show;
 			if (State != null)
 			{
@@ -78,6 +77,7 @@ namespace GameLogic
 				SceneLoading = false;
 				closeButtonAnimation = AnimationTriggerType.ShowInstantly;
 			}
+			var createState = NextState;
 			NextState = null;
 			DialoguePanelGui.SetVisible(false, true);
 			TooltipPanelGui.SetVisible(false, true);
