@@ -24,7 +24,7 @@ namespace GameLogic {
 
         private readonly MainTopRightPanelGui MainTopRightPanelGui;
 
-        private readonly ZtmlPanelGui ZtmlPanelGui;
+        private readonly DimPanelGui DimPanelGui;
 
         private readonly HelpPanelGui HelpPanelGui;
 
@@ -65,7 +65,7 @@ namespace GameLogic {
             MainPanelGui mainPanelGui,
             GreetingPanel greetingPanel,
             MainTopRightPanelGui mainTopRightPanelGui,
-            ZtmlPanelGui ztmlPanelGui,
+            DimPanelGui dimPanelGui,
             HelpPanelGui helpPanelGui,
             SettingsPanelGui settingsPanelGui,
             DifficultyPanelGui difficultyPanelGui,
@@ -76,7 +76,7 @@ namespace GameLogic {
             IStateMachine stateMachine
             ) {
             GreetingPanel = greetingPanel;
-            ZtmlPanelGui = ztmlPanelGui;
+            DimPanelGui = dimPanelGui;
             MainPanelGui = mainPanelGui;
             MainTopRightPanelGui = mainTopRightPanelGui;
             HelpPanelGui = helpPanelGui;
@@ -142,7 +142,7 @@ namespace GameLogic {
             GreetingPanel.OnUpdate(elapse);
             MainPanelGui.OnUpdate(elapse);
             MainTopRightPanelGui.OnUpdate(elapse);
-            ZtmlPanelGui.OnUpdate(elapse);
+            DimPanelGui.OnUpdate(elapse);
             HelpPanelGui.OnUpdate(elapse);
             SettingsPanelGui.OnUpdate(elapse);
             DifficultyPanelGui.OnUpdate(elapse);
@@ -210,7 +210,7 @@ namespace GameLogic {
             GreetingPanel.SetVisible(false);
             MainPanelGui.Hide();
             MainTopRightPanelGui.Hide();
-            ZtmlPanelGui.SetVisible(true, false);
+            DimPanelGui.SetVisible(true, false);
             ProfilePanelGui.SetVisible(true);
             State = StateType.Profile;
         }
@@ -221,7 +221,7 @@ namespace GameLogic {
 
         public void OnPlayButtonClick() {
             if (StateMachineData.ProfileManager.CurrentProfile.GameplayMode == GameplayMode.Tutorial) {
-                ZtmlPanelGui.SetVisible(true, false);
+                DimPanelGui.SetVisible(true, false);
                 DifficultyPanelGui.Show(StateMachineData.ProfileManager.CurrentProfile.GameplayMode);
                 OpenDifficultyFromSettings = false;
                 MainPanelGui.Hide();
@@ -237,7 +237,7 @@ namespace GameLogic {
             LogoPersPanelGui.SetVisible(false);
             UiMenuLayoutGui.SetVisible(false, false);
             GreetingPanel.SetVisible(false);
-            ZtmlPanelGui.SetVisible(true, false);
+            DimPanelGui.SetVisible(true, false);
             OpenHelpFromSettings = false;
             HelpPanelGui.Show();
             MainPanelGui.Hide();
@@ -248,7 +248,7 @@ namespace GameLogic {
         public void OnSettingsButtonClick() {
             LogoPersPanelGui.SetVisible(false);
             GreetingPanel.SetVisible(false);
-            ZtmlPanelGui.SetVisible(true, false);
+            DimPanelGui.SetVisible(true, false);
             SettingsPanelGui.SetVisible(true);
             UiMenuLayoutGui.SetVisible(false, false);
             MainPanelGui.Hide();
@@ -270,7 +270,7 @@ namespace GameLogic {
                 LogoPersPanelGui.SetVisible(true);
                 UiMenuLayoutGui.SetVisible(true, false);
                 GreetingPanel.SetVisible(true);
-                ZtmlPanelGui.SetVisible(false, false);
+                DimPanelGui.SetVisible(false, false);
                 MainPanelGui.Show();
                 if (NeedClosePanel) {
                     MainTopRightPanelGui.Show();
@@ -283,7 +283,7 @@ namespace GameLogic {
         public void OnSettingsOkButtonClick() {
             LogoPersPanelGui.SetVisible(true);
             GreetingPanel.SetVisible(true);
-            ZtmlPanelGui.SetVisible(false, false);
+            DimPanelGui.SetVisible(false, false);
             SettingsPanelGui.SetVisible(false);
             UiMenuLayoutGui.SetVisible(true, false);
             MainPanelGui.Show();
@@ -348,7 +348,7 @@ namespace GameLogic {
                 MainTopRightPanelGui.Show();
             }
             ProfilePanelGui.SetVisible(false);
-            ZtmlPanelGui.SetVisible(false, false);
+            DimPanelGui.SetVisible(false, false);
             State = StateType.Main;
         }
 
@@ -366,7 +366,7 @@ namespace GameLogic {
         }
 
         void ProfilePanelGui.IListener.OnProfileCreateButtonClick(string playerName) {
-            ZtmlPanelGui.SetVisible(false, false);
+            DimPanelGui.SetVisible(false, false);
             StateMachineData.ProfileManager.Create(playerName);
             RefreshProfile();
             OnEnter(NeedClosePanel ? AnimationTriggerType.Show : AnimationTriggerType.Hide, AnimationTriggerType.Hide, AnimationTriggerType.Hide);

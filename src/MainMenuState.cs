@@ -11,9 +11,9 @@ namespace GameLogic {
 
         private readonly MainTopRightPanelGui MainTopRightPanelGui;
 
-        private readonly ZtmlPanelGui ZtmlPanelGui;
+        private readonly DimPanelGui DimPanelGui;
 
-        private readonly BlackZtmlPanelGui BlackZtmlPanelGui;
+        private readonly BlackDimPanelGui BlackDimPanelGui;
 
         private readonly HelpPanelGui HelpPanelGui;
 
@@ -37,16 +37,16 @@ namespace GameLogic {
             GreetingPanel = GreetingPanel.Find(this);
             MainPanelGui = MainPanelGui.Find(stateMachine);
             MainTopRightPanelGui = MainTopRightPanelGui.Find(stateMachine);
-            ZtmlPanelGui = ZtmlPanelGui.Find();
+            DimPanelGui = DimPanelGui.Find();
             HelpPanelGui = HelpPanelGui.Find(stateMachine, stateMachineData);
             SettingsPanelGui = SettingsPanelGui.Find(SettingsWindowPanelGui.StateType.OkButton, stateMachine, stateMachineData.ApplicationConfig, stateMachineData.SettingsManager, stateMachineData.AssetBundleManager, stateMachineData);
             DifficultyPanelGui = DifficultyPanelGui.Find(stateMachineData, stateMachine);
             ProfilePanelGui = ProfilePanelGui.Find(stateMachine, stateMachineData);
-            BlackZtmlPanelGui = BlackZtmlPanelGui.Find();
+            BlackDimPanelGui = BlackDimPanelGui.Find();
             UiMenuLayoutGui = UiMenuLayoutGui.Find(stateMachineData);
             UiMoreGamesGui = UiMoreGamesGui.Find(stateMachineData);
 
-            MainMenuController = new MainMenuController(MainPanelGui, GreetingPanel, MainTopRightPanelGui, ZtmlPanelGui, HelpPanelGui, SettingsPanelGui, DifficultyPanelGui, ProfilePanelGui, UiMenuLayoutGui, UiMoreGamesGui, stateMachineData, stateMachine);
+            MainMenuController = new MainMenuController(MainPanelGui, GreetingPanel, MainTopRightPanelGui, DimPanelGui, HelpPanelGui, SettingsPanelGui, DifficultyPanelGui, ProfilePanelGui, UiMenuLayoutGui, UiMoreGamesGui, stateMachineData, stateMachine);
 
             MainPanelGui.SetListener(MainMenuController);
             MainTopRightPanelGui.SetListener(MainMenuController);
@@ -114,8 +114,8 @@ namespace GameLogic {
             return result;
         }
 
-        public override BlackZtmlPanelGui GetBlackZtmlPanelGui() {
-            return BlackZtmlPanelGui;
+        public override BlackDimPanelGui GetBlackDimPanelGui() {
+            return BlackDimPanelGui;
         }
 
         public override void OnExit(bool hideCloseButton, bool hideLeftArrowButton, bool hideRightArrowButton) {

@@ -4,7 +4,7 @@ namespace GameLogic
 	public class LevelMenuState : State
 	{
 		private readonly LevelMenuController LevelMenuController;
-		private readonly BlackZtmlPanelGui BlackZtmlPanelGui;
+		private readonly BlackDimPanelGui BlackDimPanelGui;
 
 		public LevelMenuState(StateMachineData stateMachineData, IStateMachine stateMachine)
 			: base(stateMachineData, stateMachine)
@@ -12,7 +12,7 @@ namespace GameLogic
 			var levelBoxContainerGui = LevelBoxContainerGui.Find(stateMachineData, stateMachine, stateMachineData.AssetBundleManager);
 			var levelHelpPanelGui = LevelHelpPanelGui.Find();
 			var levelMenuPanelGui = LevelMenuPanelGui.Find();
-			BlackZtmlPanelGui = BlackZtmlPanelGui.Find();
+			BlackDimPanelGui = BlackDimPanelGui.Find();
 
 			LevelMenuController = new LevelMenuController(levelBoxContainerGui, levelHelpPanelGui, levelMenuPanelGui, stateMachineData, stateMachine);
 
@@ -36,9 +36,9 @@ namespace GameLogic
 			LevelMenuController.OnEnter(closeButtonAnimation, leftArrowButtonAnimation, rightArrowButtonAnimation);
 		}
 
-		public override BlackZtmlPanelGui GetBlackZtmlPanelGui()
+		public override BlackDimPanelGui GetBlackDimPanelGui()
 		{
-			return BlackZtmlPanelGui;
+			return BlackDimPanelGui;
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace GameLogic
 	public class MosaicState : State
 	{
 		private readonly MosaicController MosaicController;
-		private readonly BlackZtmlPanelGui BlackZtmlPanelGui;
+		private readonly BlackDimPanelGui BlackDimPanelGui;
 
 		public MosaicState(StateMachineData stateMachineData, IStateMachine stateMachine, LevelNumber levelNumber, IMosaicProfileManager profileManager)
 			: base(stateMachineData, stateMachine)
@@ -23,8 +23,8 @@ namespace GameLogic
 			var targetManager = new TargetManager(mosaicSceneHierarchy);
 			var lightController = new LightController(mosaicSceneHierarchy, levelData, stateMachineData.SettingsManager);
 
-			var ztmlPanelGui = ZtmlPanelGui.Find();
-			BlackZtmlPanelGui = BlackZtmlPanelGui.Find();
+			var dimPanelGui = DimPanelGui.Find();
+			BlackDimPanelGui = BlackDimPanelGui.Find();
 			var settingsPanelGui = SettingsPanelGui.Find(SettingsWindowPanelGui.StateType.BackButton, stateMachine, stateMachineData.ApplicationConfig, stateMachineData.SettingsManager, stateMachineData.AssetBundleManager, stateMachineData);
 			var helpPanelGui = HelpPanelGui.Find(stateMachine, stateMachineData);
 			var difficultyPanelGui = DifficultyPanelGui.Find(stateMachineData, stateMachine);
@@ -40,7 +40,7 @@ namespace GameLogic
 
 			MosaicController = new MosaicController(levelData, levelNumber, levelProgress, false, mosaicSceneHierarchy, mosaicEyeController, fxController,
 				new CounterManager(), mosaicGridManager, targetManager, lightController,
-				ztmlPanelGui, settingsPanelGui, helpPanelGui, difficultyPanelGui, mosaicRightPanelGui, mosaicTopPanelGui,
+				dimPanelGui, settingsPanelGui, helpPanelGui, difficultyPanelGui, mosaicRightPanelGui, mosaicTopPanelGui,
 				loseResultPanelGui, winResultPanelGui, mosaicMessagePanelGui, questionPanelGui, stateMachineData, stateMachine);
 
 			mosaicGridManager.SetListener(MosaicController);
@@ -87,9 +87,9 @@ namespace GameLogic
 			return false;
 		}
 
-		public override BlackZtmlPanelGui GetBlackZtmlPanelGui()
+		public override BlackDimPanelGui GetBlackDimPanelGui()
 		{
-			return BlackZtmlPanelGui;
+			return BlackDimPanelGui;
 		}
 	}
 }

@@ -11,8 +11,8 @@ namespace GameLogic
 
         public Puzzle4Controller(LevelNumber levelNumber, Puzzle4StartSettings puzzle4StartSettings, PuzzlePanelGui puzzlePanelGui, PuzzleTopRightPanelGui puzzleTopRightPanelGui,
             PuzzleTopLeftPanelGui puzzleTopLeftPanelGui, PuzzleHelpPanelGui puzzleHelpPanelGui, PuzzleCompletedPanelGui puzzleCompletedPanelGui,
-            PuzzleWinPanelGui puzzleWinPanelGui, ZtmlPanelGui ztmlPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) : base(levelNumber, puzzle4StartSettings, puzzlePanelGui, puzzleTopRightPanelGui,
-            puzzleTopLeftPanelGui, puzzleHelpPanelGui, puzzleCompletedPanelGui, puzzleWinPanelGui, ztmlPanelGui, stateMachineData, stateMachine) {
+            PuzzleWinPanelGui puzzleWinPanelGui, DimPanelGui dimPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) : base(levelNumber, puzzle4StartSettings, puzzlePanelGui, puzzleTopRightPanelGui,
+            puzzleTopLeftPanelGui, puzzleHelpPanelGui, puzzleCompletedPanelGui, puzzleWinPanelGui, dimPanelGui, stateMachineData, stateMachine) {
         }
 
         protected override Puzzle4Progress ConstructPuzzleProgress(System.Random random, Puzzle4StartSettings startSettings) {

@@ -14,7 +14,7 @@ namespace GameLogic {
 		IndexDelta2<RealCoord> Shift;
 		VersionValue<int> ShiftVersion=new VersionValue<int>(0);
 		readonly List<Puzzle5TileRender> DragedTileList= new List<Puzzle5TileRender> ();
-		public Puzzle5Controller (LevelNumber levelNumber,Puzzle5StartSettings puzzle5StartSettings,PuzzlePanelGui puzzlePanelGui,PuzzleTopRightPanelGui puzzleTopRightPanelGui,PuzzleTopLeftPanelGui puzzleTopLeftPanelGui,PuzzleHelpPanelGui puzzleHelpPanelGui,PuzzleCompletedPanelGui puzzleCompletedPanelGui,PuzzleWinPanelGui puzzleWinPanelGui,ZtmlPanelGui ztmlPanelGui,StateMachineData stateMachineData,IStateMachine stateMachine):base (levelNumber,puzzle5StartSettings,puzzlePanelGui,puzzleTopRightPanelGui,puzzleTopLeftPanelGui,puzzleHelpPanelGui,puzzleCompletedPanelGui,puzzleWinPanelGui,ztmlPanelGui,stateMachineData,stateMachine) {
+		public Puzzle5Controller (LevelNumber levelNumber,Puzzle5StartSettings puzzle5StartSettings,PuzzlePanelGui puzzlePanelGui,PuzzleTopRightPanelGui puzzleTopRightPanelGui,PuzzleTopLeftPanelGui puzzleTopLeftPanelGui,PuzzleHelpPanelGui puzzleHelpPanelGui,PuzzleCompletedPanelGui puzzleCompletedPanelGui,PuzzleWinPanelGui puzzleWinPanelGui,DimPanelGui dimPanelGui,StateMachineData stateMachineData,IStateMachine stateMachine):base (levelNumber,puzzle5StartSettings,puzzlePanelGui,puzzleTopRightPanelGui,puzzleTopLeftPanelGui,puzzleHelpPanelGui,puzzleCompletedPanelGui,puzzleWinPanelGui,dimPanelGui,stateMachineData,stateMachine) {
 
 		}
 		protected override Puzzle5Progress ConstructPuzzleProgress(System.Random random,Puzzle5StartSettings startSettings) {

@@ -20,8 +20,8 @@ namespace GameLogic
 
         public Puzzle6Controller(LevelNumber levelNumber, Puzzle6StartSettings puzzle6StartSettings, PuzzlePanelGui puzzlePanelGui, PuzzleTopRightPanelGui puzzleTopRightPanelGui,
             PuzzleTopLeftPanelGui puzzleTopLeftPanelGui, PuzzleHelpPanelGui puzzleHelpPanelGui, PuzzleCompletedPanelGui puzzleCompletedPanelGui,
-            PuzzleWinPanelGui puzzleWinPanelGui, ZtmlPanelGui ztmlPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) : base(levelNumber, puzzle6StartSettings, puzzlePanelGui, puzzleTopRightPanelGui,
-            puzzleTopLeftPanelGui, puzzleHelpPanelGui, puzzleCompletedPanelGui, puzzleWinPanelGui, ztmlPanelGui, stateMachineData, stateMachine) {
+            PuzzleWinPanelGui puzzleWinPanelGui, DimPanelGui dimPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) : base(levelNumber, puzzle6StartSettings, puzzlePanelGui, puzzleTopRightPanelGui,
+            puzzleTopLeftPanelGui, puzzleHelpPanelGui, puzzleCompletedPanelGui, puzzleWinPanelGui, dimPanelGui, stateMachineData, stateMachine) {
         }
 
         protected override Puzzle6Progress ConstructPuzzleProgress(System.Random random, Puzzle6StartSettings startSettings) {

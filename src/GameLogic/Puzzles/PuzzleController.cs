@@ -29,14 +29,14 @@ namespace GameLogic
         readonly PuzzleHelpPanelGui PuzzleHelpPanelGui;
         readonly PuzzleCompletedPanelGui PuzzleCompletedPanelGui;
         readonly PuzzleWinPanelGui PuzzleWinPanelGui;
-        readonly ZtmlPanelGui ZtmlPanelGui;
+        readonly DimPanelGui DimPanelGui;
 
         bool HelpShowed;
         bool Won;
 
         protected PuzzleController(LevelNumber levelNumber, TStartSettings startSettings, PuzzlePanelGui puzzlePanelGui, PuzzleTopRightPanelGui puzzleTopRightPanelGui,
             PuzzleTopLeftPanelGui puzzleTopLeftPanelGui, PuzzleHelpPanelGui puzzleHelpPanelGui, PuzzleCompletedPanelGui puzzleCompletedPanelGui,
-            PuzzleWinPanelGui puzzleWinPanelGui, ZtmlPanelGui ztmlPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) {
+            PuzzleWinPanelGui puzzleWinPanelGui, DimPanelGui dimPanelGui, StateMachineData stateMachineData, IStateMachine stateMachine) {
             LevelNumber = levelNumber;
             PuzzlePanelGui = puzzlePanelGui;
             PuzzleTopRightPanelGui = puzzleTopRightPanelGui;
@@ -44,7 +44,7 @@ namespace GameLogic
             PuzzleHelpPanelGui = puzzleHelpPanelGui;
             PuzzleCompletedPanelGui = puzzleCompletedPanelGui;
             PuzzleWinPanelGui = puzzleWinPanelGui;
-            ZtmlPanelGui = ztmlPanelGui;
+            DimPanelGui = dimPanelGui;
             StateMachineData = stateMachineData;
             StateMachine = stateMachine;
             Camera = Camera.main;
@@ -88,7 +88,7 @@ namespace GameLogic
             PuzzleHelpPanelGui.OnUpdate(elapse);
             PuzzleCompletedPanelGui.OnUpdate(elapse);
             PuzzleWinPanelGui.OnUpdate(elapse);
-            ZtmlPanelGui.OnUpdate(elapse);
+            DimPanelGui.OnUpdate(elapse);
 
             if (!Won && Progress.Completed && !FxController.InProcess()) {
                 Won = true;
@@ -104,7 +104,7 @@ namespace GameLogic
             profileManager.CompleteSublevel(LevelNumber, 3);
             PuzzleCompletedPanelGui.Show(LevelNumber.Level);
             PuzzleWinPanelGui.Show(money);
-            ZtmlPanelGui.SetVisible(true, false);
+            DimPanelGui.SetVisible(true, false);
         }
 
         public void Destroy() {
@@ -123,14 +123,14 @@ namespace GameLogic
                 HelpShowed = true;
                 PuzzleHelpPanelGui.SetDescription(GetPuzzleDesription());
                 PuzzleHelpPanelGui.SetVisible(true);
-                ZtmlPanelGui.SetVisible(true, false);
+                DimPanelGui.SetVisible(true, false);
             }
         }
 
         public void OnPuzzleHelpOkButtonClick() {
             HelpShowed = false;
             PuzzleHelpPanelGui.SetVisible(false);
-            ZtmlPanelGui.SetVisible(false, false);
+            DimPanelGui.SetVisible(false, false);
         }
 
         public void OnPuzzleWinOkButtonClick() {

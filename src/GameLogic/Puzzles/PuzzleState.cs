@@ -10,8 +10,8 @@ namespace GameLogic
         private readonly PuzzleHelpPanelGui PuzzleHelpPanelGui;
         private readonly PuzzleCompletedPanelGui PuzzleCompletedPanelGui;
         private readonly PuzzleWinPanelGui PuzzleWinPanelGui;
-        private readonly ZtmlPanelGui ZtmlPanelGui;
-        private readonly BlackZtmlPanelGui BlackZtmlPanelGui;
+        private readonly DimPanelGui DimPanelGui;
+        private readonly BlackDimPanelGui BlackDimPanelGui;
 
         private readonly IPuzzleController PuzzleController;
 
@@ -22,8 +22,8 @@ namespace GameLogic
             PuzzleHelpPanelGui = PuzzleHelpPanelGui.Find();
             PuzzleCompletedPanelGui = PuzzleCompletedPanelGui.Find(stateMachineData.AssetBundleManager);
             PuzzleWinPanelGui = PuzzleWinPanelGui.Find();
-            ZtmlPanelGui = ZtmlPanelGui.Find();
-            BlackZtmlPanelGui = BlackZtmlPanelGui.Find();
+            DimPanelGui = DimPanelGui.Find();
+            BlackDimPanelGui = BlackDimPanelGui.Find();
 
             PuzzleController = CreatePuzzleController(levelNumber, StartSettings.Create(levelNumber.Level));
 
@@ -37,16 +37,16 @@ namespace GameLogic
             switch (startSettings.PuzzleType) {
                 case PuzzleType.Fifteen:
                     return new Puzzle4Controller(levelNumber, (Puzzle4StartSettings)startSettings, PuzzlePanelGui, PuzzleTopRightPanelGui, PuzzleTopLeftPanelGui,
-                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, ZtmlPanelGui, StateMachineData, StateMachine);
+                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, DimPanelGui, StateMachineData, StateMachine);
                 case PuzzleType.Puzzle5:
                     return new Puzzle5Controller(levelNumber, (Puzzle5StartSettings)startSettings, PuzzlePanelGui, PuzzleTopRightPanelGui, PuzzleTopLeftPanelGui,
-                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, ZtmlPanelGui, StateMachineData, StateMachine);
+                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, DimPanelGui, StateMachineData, StateMachine);
                 case PuzzleType.Puzzle6:
                     return new Puzzle6Controller(levelNumber, (Puzzle6StartSettings)startSettings, PuzzlePanelGui, PuzzleTopRightPanelGui, PuzzleTopLeftPanelGui,
-                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, ZtmlPanelGui, StateMachineData, StateMachine);
+                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, DimPanelGui, StateMachineData, StateMachine);
                 case PuzzleType.Puzzle7:
                     return new Puzzle7Controller(levelNumber, (Puzzle7StartSettings)startSettings, PuzzlePanelGui, PuzzleTopRightPanelGui, PuzzleTopLeftPanelGui,
-                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, ZtmlPanelGui, StateMachineData, StateMachine);
+                        PuzzleHelpPanelGui, PuzzleCompletedPanelGui, PuzzleWinPanelGui, DimPanelGui, StateMachineData, StateMachine);
                 default:
                     throw new ImpossibleCaseException();
             }
@@ -60,8 +60,8 @@ namespace GameLogic
             PuzzleController.OnUpdate(elapse);
         }
 
-        public override BlackZtmlPanelGui GetBlackZtmlPanelGui() {
-            return BlackZtmlPanelGui;
+        public override BlackDimPanelGui GetBlackDimPanelGui() {
+            return BlackDimPanelGui;
         }
 
         public override void OnExit(bool hideCloseButton, bool hideLeftArrowButton, bool hideRightArrowButton) {

@@ -41,7 +41,7 @@ namespace GameLogic
 		}
 
 		// the dark backdrop behind the dialogue panel
-		public virtual BlackZtmlPanelGui GetBlackZtmlPanelGui()
+		public virtual BlackDimPanelGui GetBlackDimPanelGui()
 		{
 			return null;
 		}

@@ -96,11 +96,11 @@ namespace GameLogic
 			RefreshLanguage();
 			if (!SceneLoading)
 				State.OnUpdate(elapse);
-			var blackZtmlPanelGui = State.GetBlackZtmlPanelGui();
-			if (blackZtmlPanelGui != null)
+			var blackDimPanelGui = State.GetBlackDimPanelGui();
+			if (blackDimPanelGui != null)
 			{
-				blackZtmlPanelGui.SetVisible(DialoguePanelGui.Visible, false);
-				blackZtmlPanelGui.OnUpdate(elapse);
+				blackDimPanelGui.SetVisible(DialoguePanelGui.Visible, false);
+				blackDimPanelGui.OnUpdate(elapse);
 			}
 			DialoguePanelGui.OnUpdate(elapse);
 			TooltipPanelGui.OnUpdate(elapse);

@@ -16,7 +16,7 @@ namespace GameLogic
 		private readonly LevelNumber LevelNumber;
 		private readonly LevelProgress LevelProgress;
 
-		private readonly ZtmlPanelGui ZtmlPanelGui;
+		private readonly DimPanelGui DimPanelGui;
 		private readonly SettingsPanelGui SettingsPanelGui;
 		private readonly HelpPanelGui HelpPanelGui;
 		private readonly DifficultyPanelGui DifficultyPanelGui;
@@ -46,7 +46,7 @@ namespace GameLogic
 			MosaicFxController fxController, 
 			CounterManager counterManager, MosaicGridManager mosaicGridManager, TargetManager targetManager, LightController lightController,
 
-			ZtmlPanelGui ztmlPanelGui, SettingsPanelGui settingsPanelGui, HelpPanelGui helpPanelGui,
+			DimPanelGui dimPanelGui, SettingsPanelGui settingsPanelGui, HelpPanelGui helpPanelGui,
 			DifficultyPanelGui difficultyPanelGui, MosaicRightPanelGui mosaicRightPanelGui, MosaicTopPanelGui mosaicTopPanelGui,
 			LoseResultPanelGui loseResultPanelGui, WinResultPanelGui winResultPanelGui, MosaicMessagePanelGui mosaicMessagePanelGui,
 			QuestionPanelGui questionPanelGui, StateMachineData stateMachineData,
@@ -61,7 +61,7 @@ namespace GameLogic
 
 			CounterManager = counterManager;
 
-			ZtmlPanelGui = ztmlPanelGui;
+			DimPanelGui = dimPanelGui;
 			SettingsPanelGui = settingsPanelGui;
 			HelpPanelGui = helpPanelGui;
 			DifficultyPanelGui = difficultyPanelGui;
@@ -123,7 +123,7 @@ namespace GameLogic
 			LoseResultPanelGui.OnUpdate(elapse);
 			WinResultPanelGui.OnUpdate(elapse);
 			MosaicMessagePanelGui.OnUpdate(elapse);
-			ZtmlPanelGui.OnUpdate(elapse);
+			DimPanelGui.OnUpdate(elapse);
 			MosaicGridManager.OnUpdate(elapse);
 			FxController.OnUpdate(elapse);
 
@@ -379,7 +379,7 @@ namespace GameLogic
 			if (MosaicEyeController.LevelProgressState == LevelProgress.StateType.Gameplay)
 			{
 				SettingsPanelGui.SetVisible(true);
-				ZtmlPanelGui.SetVisible(true, false);
+				DimPanelGui.SetVisible(true, false);
 				MoveResult moveResult = LevelProgress.OpenSettingsPanel();
 				FxController.Execute(moveResult);
 			}
@@ -556,7 +556,7 @@ namespace GameLogic
 		public void OnSettingsBackButtonClick()
 		{
 			SettingsPanelGui.SetVisible(false);
-			ZtmlPanelGui.SetVisible(false, false);
+			DimPanelGui.SetVisible(false, false);
 			MoveResult moveResult = LevelProgress.CloseSettingsPanel();
 			FxController.Execute(moveResult);
 		}
@@ -594,13 +594,13 @@ namespace GameLogic
 			MoveResult moveResult = LevelProgress.Restart();
 			FxController.Execute(moveResult);
 
-			ZtmlPanelGui.SetVisible(false, false);
+			DimPanelGui.SetVisible(false, false);
 			DifficultyPanelGui.SetVisible(false);
 		}
 
 		private void OnRejectDifficulty()
 		{
-			ZtmlPanelGui.SetVisible(false, false);
+			DimPanelGui.SetVisible(false, false);
 			DifficultyPanelGui.SetVisible(false);
 			MoveResult moveResult = LevelProgress.CloseSettingsPanel();
 			FxController.Execute(moveResult);
