@@ -21,13 +21,13 @@ namespace GameLogic
             base(gameObject)
         {
             PersPanel = new ImageGui(RenderHelper.Find("PersPanel"));
-            PersPanelAnimator = RenderHelper.GetComponentRelyable<Animator>(PersPanel.GameObject);
+            PersPanelAnimator = RenderHelper.GetComponentReliable<Animator>(PersPanel.GameObject);
 
             LogoPanel = new ImageGui(RenderHelper.Find("LogoPanel"));
-            LogoPanelAnimator = RenderHelper.GetComponentRelyable<Animator>(LogoPanel.GameObject);
+            LogoPanelAnimator = RenderHelper.GetComponentReliable<Animator>(LogoPanel.GameObject);
 
             LogoText = new ImageGui(RenderHelper.Find("LogoText"));
-            LogoTextAnimator = RenderHelper.GetComponentRelyable<Animator>(LogoText.GameObject);
+            LogoTextAnimator = RenderHelper.GetComponentReliable<Animator>(LogoText.GameObject);
 
             PersPanel.SetSprite(assetBundleManager.Load<Sprite>(AssetBundleManager.AssetType.Logo, "01_characters"));
             LogoText.SetSprite(assetBundleManager.Load<Sprite>(AssetBundleManager.AssetType.Logo, "01_title"));

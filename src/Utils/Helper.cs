@@ -108,12 +108,12 @@ namespace Utils
 			return list[random.Next(list.Count)];
 		}
 
-		public static T Maximize2<T, TKey>(IEnumerable<T> source, Func<T, TKey> key) where TKey : ICompare<TKey>
+		public static T Maximize<T, TKey>(IEnumerable<T> source, Func<T, TKey> key) where TKey : ICompare<TKey>
 		{
 			return source.MaximizeCustom(key, (a, b) => a.Compare(b));
 		}
 
-		public static T Minimize2<T, TKey>(IEnumerable<T> source, Func<T, TKey> key) where TKey : ICompare<TKey>
+		public static T Minimize<T, TKey>(IEnumerable<T> source, Func<T, TKey> key) where TKey : ICompare<TKey>
 		{
 			return source.MaximizeCustom(key, (a, b) => b.Compare(a));
 		}

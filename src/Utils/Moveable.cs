@@ -212,10 +212,10 @@ namespace Utils
 		}
 
 		public void Set(bool value) { Value.Set(value); }
-		public bool CurrnetValue { get { return Value.CurrentValue; } }
+		public bool CurrentValue { get { return Value.CurrentValue; } }
 		public bool Changed { get { return Value.Changed; } }
-		public bool BecomeTrue() { return Changed && CurrnetValue; }
-		public bool BecomeFalse() { return Changed && !CurrnetValue; }
+		public bool BecomeTrue() { return Changed && CurrentValue; }
+		public bool BecomeFalse() { return Changed && !CurrentValue; }
 	}
 
 	public struct VersionFloat01
@@ -228,7 +228,7 @@ namespace Utils
 		}
 
 		public void Set(float value) { Value.Set(Mathf.Clamp01(value)); }
-		public float CurrnetValue { get { return Value.CurrentValue; } }
+		public float CurrentValue { get { return Value.CurrentValue; } }
 		public bool Changed { get { return Value.Changed; } }
 	}
 

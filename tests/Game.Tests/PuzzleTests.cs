@@ -85,9 +85,9 @@ namespace Game.Tests
 				lines.ColumnArray[column] = new Index1<RealColumn>(order[column.Value]);
 			var glued = lines.GetColumnList(new Index2<RightCoord>(0, 1)).ToList();
 			Assert.Equal(new[] { 1, 0 }, glued.Select(c => c.Value));
-			Assert.False(lines.CanShiftColunm(glued, -1));
+			Assert.False(lines.CanShiftColumn(glued, -1));
 			var last = lines.GetColumnList(new Index2<RightCoord>(0, 2)).ToList();
-			Assert.False(lines.CanShiftColunm(last, 1));
+			Assert.False(lines.CanShiftColumn(last, 1));
 			lines.ShiftColumn(last, -1);
 			Assert.False(lines.Completed);
 			lines.DetachColumn(last);

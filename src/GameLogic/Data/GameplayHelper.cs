@@ -6,20 +6,20 @@ namespace GameLogic
 	public static class GameplayHelper
 	{
 		// sublevels 1-6 are the main ones, 7 the bonus one, 8 the puzzle
-		public static readonly Index1<SublevelSet> MainSubevelIndex = new Index1<SublevelSet>(6);
-		public static readonly Index1<SublevelSet> BonusSubevelIndex = new Index1<SublevelSet>(7);
-		public static readonly Index1<SublevelSet> PuzzleSubevelIndex = new Index1<SublevelSet>(8);
+		public static readonly Index1<SublevelSet> MainSublevelIndex = new Index1<SublevelSet>(6);
+		public static readonly Index1<SublevelSet> BonusSublevelIndex = new Index1<SublevelSet>(7);
+		public static readonly Index1<SublevelSet> PuzzleSublevelIndex = new Index1<SublevelSet>(8);
 
 		// on mobile the levels after this one wait for the unlock-all purchase
 		public static readonly Index1<LevelSet> MobileLockedLevelIndex = new Index1<LevelSet>(2);
 
 		public static SublevelType GetSublevelType(Index1<SublevelSet> sublevelIndex)
 		{
-			if (sublevelIndex == BonusSubevelIndex)
+			if (sublevelIndex == BonusSublevelIndex)
 			{
 				return SublevelType.Bonus;
 			}
-			if (sublevelIndex == PuzzleSubevelIndex)
+			if (sublevelIndex == PuzzleSublevelIndex)
 			{
 				return SublevelType.Puzzle;
 			}

@@ -7,7 +7,7 @@ namespace GameLogic
 	{
 		public static readonly LevelSet LevelSet = new LevelSet();
 		public static readonly SublevelSet SublevelSet = new SublevelSet();
-		// the main sublevels: those up to GameplayHelper.MainSubevelIndex
+		// the main sublevels: those up to GameplayHelper.MainSublevelIndex
 		public static readonly SublevelSet MainSublevelSet = new SublevelSet(6);
 		public static readonly QuestionSet QuestionSet = new QuestionSet();
 		public static readonly AnswerSet AnswerSet = new AnswerSet();

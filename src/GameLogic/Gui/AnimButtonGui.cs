@@ -13,7 +13,7 @@ namespace GameLogic
 		public AnimButtonGui(GameObject gameObject)
 			: base(gameObject)
 		{
-			Animator = RenderHelper.GetComponentRelyable<Animator>(gameObject);
+			Animator = RenderHelper.GetComponentReliable<Animator>(gameObject);
 			OverValue.SetSpeed(6f);
 		}
 

@@ -9,7 +9,7 @@ namespace GameLogic
 		public AnimGameObjectGui(GameObject gameObject)
 			: base(gameObject)
 		{
-			Animator = RenderHelper.GetComponentRelyable<Animator>(gameObject);
+			Animator = RenderHelper.GetComponentReliable<Animator>(gameObject);
 			// hidden until its Show animation
 			SetActive(false);
 		}

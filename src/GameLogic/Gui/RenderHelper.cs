@@ -25,7 +25,7 @@ namespace GameLogic
 			UnityEngine.Object.Destroy(gameObject);
 		}
 
-		public static T GetComponentRelyable<T>(GameObject gameObject) where T : Component
+		public static T GetComponentReliable<T>(GameObject gameObject) where T : Component
 		{
 			var component = gameObject.GetComponent<T>();
 			if (component == null)

@@ -28,14 +28,14 @@ namespace GameLogic
 			if (ProfileManager.CurrentProfile.UnlockedLevelVisual != ProfileManager.CurrentProfile.UnlockedLevelLogic)
 			{
 				ProfileManager.SetCurrentLevelIndex(ProfileManager.CurrentProfile.UnlockedLevelLogic);
-				ProfileManager.SyncUnlockedlevel();
+				ProfileManager.SyncUnlockedLevel();
 			}
 			LevelIndex = ProfileManager.CurrentProfile.CurrentLevelIndex;
 
 			RefreshLocalization();
 			foreach (var pair in LevelBoxContainerGui.LevelBoxGuiArray.TraverseWithIndex())
 			{
-				if (pair.Index == GameplayHelper.PuzzleSubevelIndex)
+				if (pair.Index == GameplayHelper.PuzzleSublevelIndex)
 				{
 					pair.Object.SetPuzzleImage();
 				}
@@ -93,7 +93,7 @@ namespace GameLogic
 		public void OnLevelButtonClick(Index1<SublevelSet> index)
 		{
 			var levelNumber = new LevelNumber(LevelIndex, index);
-			if (index == GameplayHelper.PuzzleSubevelIndex)
+			if (index == GameplayHelper.PuzzleSublevelIndex)
 			{
 				StateMachine.SetPuzzleState(levelNumber);
 			}

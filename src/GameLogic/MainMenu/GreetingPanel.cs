@@ -48,7 +48,7 @@ namespace GameLogic
 
 		public Font GetFont()
 		{
-			return RenderHelper.GetComponentRelyable<Text>(GreetingText.GameObject).font;
+			return RenderHelper.GetComponentReliable<Text>(GreetingText.GameObject).font;
 		}
 	}
 }

@@ -71,7 +71,7 @@ namespace GameLogic
 			Alpha.Set(Visible.ValueFloat * MosaicEyeController.BorderAlpha);
 			if (Alpha.Changed)
 			{
-				SetAlpha(Alpha.CurrnetValue);
+				SetAlpha(Alpha.CurrentValue);
 			}
 		}
 

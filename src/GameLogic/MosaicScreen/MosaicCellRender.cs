@@ -163,16 +163,16 @@ namespace GameLogic
 
 			if (EmptyVisible.Changed)
 			{
-				CellEmptySpriteRendererBright.color = RenderHelper.WhiteColor(EmptyVisible.CurrnetValue);
-				CellEmptySpriteRendererDark.color = RenderHelper.WhiteColor(EmptyVisible.CurrnetValue);
+				CellEmptySpriteRendererBright.color = RenderHelper.WhiteColor(EmptyVisible.CurrentValue);
+				CellEmptySpriteRendererDark.color = RenderHelper.WhiteColor(EmptyVisible.CurrentValue);
 			}
 
 			if (DotVisible.Changed)
 			{
-				CellDotSpriteRendererBright.color = RenderHelper.WhiteColor(DotVisible.CurrnetValue);
-				CellDotSpriteRendererDark.color = RenderHelper.WhiteColor(DotVisible.CurrnetValue);
-				CellMistakeSpriteRendererBright.color = RenderHelper.WhiteColor(DotVisible.CurrnetValue);
-				CellMistakeSpriteRendererDark.color = RenderHelper.WhiteColor(DotVisible.CurrnetValue);
+				CellDotSpriteRendererBright.color = RenderHelper.WhiteColor(DotVisible.CurrentValue);
+				CellDotSpriteRendererDark.color = RenderHelper.WhiteColor(DotVisible.CurrentValue);
+				CellMistakeSpriteRendererBright.color = RenderHelper.WhiteColor(DotVisible.CurrentValue);
+				CellMistakeSpriteRendererDark.color = RenderHelper.WhiteColor(DotVisible.CurrentValue);
 			}
 			
 			Vector3 globalShiftVector = SceneHierarchy.CellCoordShiftToVector3Global(shift);
@@ -237,7 +237,7 @@ namespace GameLogic
 				int dir = (CellCoord.Column + CellCoord.Row) % 2 == 1 ? 1 : -1;
 				float angle = BlastMoveAnimator.Progress * 360 * dir;
 				Quaternion rotation = Quaternion.Euler(0.0f, 0.0f, angle);
-				float angle1 = Helper.Interpolate(Helper.Impulse(BlastMoveAnimator.Progress), 1, 2);
+				float scale = Helper.Interpolate(Helper.Impulse(BlastMoveAnimator.Progress), 1, 2);
 
 				Vector3 position = RenderHelper.Interpolate(BlastMoveAnimator.Progress, BlastMoveStartPosition, CurrentPositionColor)
 				                   + new Vector3(0, 0, -1)
@@ -245,7 +245,7 @@ namespace GameLogic
 				                   + Spiral(BlastMoveAnimator.Progress, 1f, CellCoord);
 				position.z = -4.2f;
 				CellColorGameObject.transform.localPosition = position;
-				Vector3 localScale = RenderHelper.FloatToScale(angle1);
+				Vector3 localScale = RenderHelper.FloatToScale(scale);
 				CellColorGameObject.transform.localScale = localScale;
 				CellColorGameObject.transform.localRotation = rotation;
 				
@@ -339,11 +339,11 @@ namespace GameLogic
 			
 		}
 		
-		public void SetColor(Index1<PaletteSlot> paletteSlotIndex1, bool animation, bool playSound, Color color)
+		public void SetColor(Index1<PaletteSlot> paletteIndex, bool animation, bool playSound, Color color)
 		{
 			Color = color;
 			State = StateType.Color;
-			CellColorGameObject.GetComponent<SpriteRenderer>().sprite = ResourceReferenceManager.GetCrystalSpriteName(paletteSlotIndex1);
+			CellColorGameObject.GetComponent<SpriteRenderer>().sprite = ResourceReferenceManager.GetCrystalSprite(paletteIndex);
 			if (animation)
 			{
 				ShowAnimator.Start();
@@ -401,7 +401,7 @@ namespace GameLogic
 			OnUpdate(0, 0, Vector2.zero, false);
 		}
 
-		public BlastMoveFxObject BlastMoveColor(Index2<LevelGrid> fromCellCoord, Index1<PaletteSlot> paletteSlotIndex1, Color color, Vector3 blastVector)
+		public BlastMoveFxObject BlastMoveColor(Index2<LevelGrid> fromCellCoord, Index1<PaletteSlot> paletteIndex, Color color, Vector3 blastVector)
 		{
 			Color = color;
 			State = StateType.Color;
@@ -409,7 +409,7 @@ namespace GameLogic
 			BlastVector = blastVector;
 			
 			
-			CellColorGameObject.GetComponent<SpriteRenderer>().sprite = ResourceReferenceManager.GetCrystalSpriteName(paletteSlotIndex1);
+			CellColorGameObject.GetComponent<SpriteRenderer>().sprite = ResourceReferenceManager.GetCrystalSprite(paletteIndex);
 			BlastMoveAnimator.Start();
 			CellColorGameObject.SetActive(true);
 			CellColorShadowGameObject.SetActive(false);
@@ -454,7 +454,7 @@ namespace GameLogic
 			
 			if (ColorSpecularAlpha.Changed)
 			{
-				CellColorSpecularSpriteRenderer.color = RenderHelper.WhiteColor(ColorSpecularAlpha.CurrnetValue);
+				CellColorSpecularSpriteRenderer.color = RenderHelper.WhiteColor(ColorSpecularAlpha.CurrentValue);
 			}
 		}
 

@@ -337,9 +337,9 @@ namespace GameLogic
 			}
 		}
 
-		public void HideAllExectPicture()
+		public void HideAllExceptPicture()
 		{
-			MosaicGridManager.HideAllExectPicture();
+			MosaicGridManager.HideAllExceptPicture();
 			MosaicEyeController.SetVisible(false);
 		}
 

@@ -121,7 +121,7 @@ namespace GameLogic
 			{
 				foreach (var button in ColorButton.Concat(new[] { ModeButton }))
 				{
-					button.SetInteractable(ButtonsAvailable.CurrnetValue);
+					button.SetInteractable(ButtonsAvailable.CurrentValue);
 				}
 			}
 

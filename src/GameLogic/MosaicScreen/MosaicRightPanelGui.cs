@@ -115,7 +115,7 @@ namespace GameLogic
 			{
 				foreach (var button in BonusButton.Values.Concat(new[] { CloseButton, RestartButton }))
 				{
-					button.SetInteractable(ButtonsAvailable.CurrnetValue);
+					button.SetInteractable(ButtonsAvailable.CurrentValue);
 				}
 			}
 		}

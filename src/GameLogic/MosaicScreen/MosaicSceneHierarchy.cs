@@ -8,14 +8,14 @@ namespace GameLogic
 	{
 		public readonly GameObject GridCenterGameObject;
 		public readonly GameObject GridGameObject;
-		public readonly Vector3 GridConer;
+		public readonly Vector3 GridCorner;
 
 		public MosaicSceneHierarchy(LevelData levelData)
 		{
 			GridCenterGameObject = RenderHelper.Find("GridCenter");
 			GridGameObject = RenderHelper.GetChild(GridCenterGameObject, "Grid");
-			GridConer = -GridHelper.ToVector3Local((levelData.LevelGrid.RowCount - 1) / 2f, (levelData.LevelGrid.ColumnCount - 1) / 2f, 0);
-			GridGameObject.transform.localPosition = GridConer;
+			GridCorner = -GridHelper.ToVector3Local((levelData.LevelGrid.RowCount - 1) / 2f, (levelData.LevelGrid.ColumnCount - 1) / 2f, 0);
+			GridGameObject.transform.localPosition = GridCorner;
 		}
 
 		public Index2<LevelGrid> MousePositionToCellCoord(Vector3 mousePosition)

@@ -23,7 +23,7 @@ namespace GameLogic
 			Time += elapse;
 		}
 
-		public bool TimeExired()
+		public bool TimeExpired()
 		{
 			return Time >= LifeTime;
 		}

@@ -9,15 +9,15 @@ namespace GameLogic {
 		public readonly Array2<RightCoord,Puzzle4TileRender> PuzzleTile;
 		readonly Array2<RealCoord,Puzzle4TileColliderRender> PuzzleTileCollider;
 		readonly PuzzleTileSelection PuzzleTileSelection;
-		readonly PuzzleTileRender PuzzleBackgrounRender;
+		readonly PuzzleTileRender PuzzleBackgroundRender;
 		public Puzzle4GridManager (Puzzle4Progress puzzle4Progress,AssetBundleManager assetBundleManager):base (puzzle4Progress,assetBundleManager) {
 			RealCoord realCoord=new RealCoord (this.PuzzleProgress.SetInfoRight.Count1,this.PuzzleProgress.SetInfoRight.Count2,this.PuzzleProgress.SetInfoRight.StartIndex1,this.PuzzleProgress.SetInfoRight.StartIndex2);
 			this.PuzzleTile=new Array2<RightCoord,Puzzle4TileRender> (PuzzleProgress.SetInfoRight);
 			this.PuzzleTileCollider=new Array2<RealCoord,Puzzle4TileColliderRender> (realCoord);
 			this.PuzzleTileSelection=new PuzzleTileSelection (this.PuzzleGameObject);
-			this.PuzzleTileSelection.Color=GameLogic.PuzzleTileSelection.GreedColor;
-			this.PuzzleBackgrounRender=CreateBackground (this.PuzzleTile.SetInfo,PuzzleTileRender.MaterialType.Blue,puzzle4Progress.StartSettings.LevelIndex);
-			this.PuzzleBackgrounRender.SetColliderEnabled (false);
+			this.PuzzleTileSelection.Color=GameLogic.PuzzleTileSelection.GreenColor;
+			this.PuzzleBackgroundRender=CreateBackground (this.PuzzleTile.SetInfo,PuzzleTileRender.MaterialType.Blue,puzzle4Progress.StartSettings.LevelIndex);
+			this.PuzzleBackgroundRender.SetColliderEnabled (false);
 			foreach (Index2<RealCoord> puzzleColliderTileIndex in this.PuzzleTileCollider.TraverseIndex ()) {
 				Puzzle4TileColliderRender puzzleTileCollider=new Puzzle4TileColliderRender (puzzleColliderTileIndex,this.PuzzleGameObject);
 				this.PuzzleTileCollider.Set (puzzleColliderTileIndex,puzzleTileCollider);

@@ -47,7 +47,7 @@ namespace GameLogic {
 					if (SetInfoReal.InRange(realPosition2)&&CanMove(realPosition2,realPosition1)) {
 						Index2<RightCoord> rightPosition1;
 						Index2<RightCoord> rightPosition2;
-						Move2(realPosition2,realPosition1,out rightPosition1,out rightPosition2);
+						SwapWithHole(realPosition2,realPosition1,out rightPosition1,out rightPosition2);
 						HoleArray[hole]=realPosition2;
 					} else {
 						break;
@@ -87,7 +87,7 @@ namespace GameLogic {
 
 			Index2<RightCoord> rightPosition1;
 			Index2<RightCoord> rightPosition2;
-			this.Move2 (realPosition1,realPosition2,out rightPosition1,out rightPosition2);
+			this.SwapWithHole (realPosition1,realPosition2,out rightPosition1,out rightPosition2);
 			this.CheckComplete ();
 
 			MoveResult moveResult=new MoveResult ();
@@ -95,7 +95,7 @@ namespace GameLogic {
 			TimeoutFxProcess timeout=moveResult.Add<TimeoutFxProcess> (new TimeoutFxProcess(0.3f,FxProcess.GroupType.PuzzleSimple));
 			timeout.StartAfter (movePuzzle);
 			if (this.IsCompleteRight()) {
-				ShifteAllLeft (moveResult,timeout);
+				ShiftAllLeft (moveResult,timeout);
 			}
 			if (this.IsComplete()) {
 				DummyFxProcess dummy=moveResult.Add<DummyFxProcess> (new DummyFxProcess());
@@ -107,7 +107,7 @@ namespace GameLogic {
 			}
 			return moveResult;
 		}
-		void ShifteAllLeft (MoveResult moveResult,FxProcess fxProcess) {
+		void ShiftAllLeft (MoveResult moveResult,FxProcess fxProcess) {
 			foreach (ObjectIndexPair<Index2<RightCoord>,Index2<RealCoord>> pair in this.Array.TraverseWithIndex()) {
 				Index2<RightCoord> rightPosition=pair.Index;
 				Index2<RealCoord> realPosition=rightPosition.ToOtherIndex<RealCoord> ();
@@ -116,7 +116,7 @@ namespace GameLogic {
 			}
 		}
 		// Пока значения realPosition1,realPosition2 специально не меняем, так как это можно заметить. Мы просто перемещаем места
-		void Move2 (Index2<RealCoord> realPosition1,Index2<RealCoord> realPosition2,out Index2<RightCoord> rightPosition1,out Index2<RightCoord> rightPosition2) {
+		void SwapWithHole (Index2<RealCoord> realPosition1,Index2<RealCoord> realPosition2,out Index2<RightCoord> rightPosition1,out Index2<RightCoord> rightPosition2) {
 			Maybe<Index1<HoleSetInfo>> holeIndex=this.HoleArray.FindIndex (i=>i.IsEqual(realPosition2));
 			if (holeIndex.IsNothing){
 				throw new ImpossibleHappenException();

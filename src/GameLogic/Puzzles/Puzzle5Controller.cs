@@ -7,13 +7,13 @@ namespace GameLogic {
 	public class Puzzle5Controller:PuzzleController <Puzzle5StartSettings,Puzzle5Progress,Puzzle5GridManager,Puzzle5FxController> {
 		Puzzle5Progress.DragDirectionType DragDirection;
 		bool Drag;
-		Puzzle5TileRender DragedTile;
+		Puzzle5TileRender DraggedTile;
 		Vector3 TileDelta;
 		Vector3 TileStart;
 		Vector3 PositionDelta;
 		IndexDelta2<RealCoord> Shift;
 		VersionValue<int> ShiftVersion=new VersionValue<int>(0);
-		readonly List<Puzzle5TileRender> DragedTileList= new List<Puzzle5TileRender> ();
+		readonly List<Puzzle5TileRender> DraggedTileList= new List<Puzzle5TileRender> ();
 		public Puzzle5Controller (LevelNumber levelNumber,Puzzle5StartSettings puzzle5StartSettings,PuzzlePanelGui puzzlePanelGui,PuzzleTopRightPanelGui puzzleTopRightPanelGui,PuzzleTopLeftPanelGui puzzleTopLeftPanelGui,PuzzleHelpPanelGui puzzleHelpPanelGui,PuzzleCompletedPanelGui puzzleCompletedPanelGui,PuzzleWinPanelGui puzzleWinPanelGui,DimPanelGui dimPanelGui,StateMachineData stateMachineData,IStateMachine stateMachine):base (levelNumber,puzzle5StartSettings,puzzlePanelGui,puzzleTopRightPanelGui,puzzleTopLeftPanelGui,puzzleHelpPanelGui,puzzleCompletedPanelGui,puzzleWinPanelGui,dimPanelGui,stateMachineData,stateMachine) {
 
 		}
@@ -55,12 +55,12 @@ namespace GameLogic {
 					if (isMax&&PositionDelta.x>0) {
 						PositionDelta.x=0f;
 					}
-					Shift=realCoord.Minus (DragedTile.RealCoord);
-					DragedTile.SetPosition (realCoord,PositionDelta);
+					Shift=realCoord.Minus (DraggedTile.RealCoord);
+					DraggedTile.SetPosition (realCoord,PositionDelta);
 					SetDragShift (PositionDelta);
 					Index2<RightCoord> additionalPuzzleTileRight;
 					Index2<RealCoord> additionalPuzzleTileReal;
-					this.Progress.GetAdditionalPuzzleTile (DragedTile.RealCoord,DragDirection,PositionDelta,Shift,out additionalPuzzleTileRight,out additionalPuzzleTileReal);
+					this.Progress.GetAdditionalPuzzleTile (DraggedTile.RealCoord,DragDirection,PositionDelta,Shift,out additionalPuzzleTileRight,out additionalPuzzleTileReal);
 					this.GridManager.AdditionalPuzzleSetPosition (PositionDelta,additionalPuzzleTileReal,additionalPuzzleTileRight);
 					ShiftVersion.Set(Shift.Column);
 					if (ShiftVersion.Changed) {
@@ -79,10 +79,10 @@ namespace GameLogic {
 					if (isMax&&PositionDelta.y<0) {
 						PositionDelta.y=0f;
 					}
-					Shift=realCoord.Minus (DragedTile.RealCoord);
-					DragedTile.SetPosition (realCoord,PositionDelta);
+					Shift=realCoord.Minus (DraggedTile.RealCoord);
+					DraggedTile.SetPosition (realCoord,PositionDelta);
 					SetDragShift (PositionDelta);
-					this.Progress.GetAdditionalPuzzleTile (DragedTile.RealCoord,DragDirection,PositionDelta,Shift,out additionalPuzzleTileRight,out additionalPuzzleTileReal);
+					this.Progress.GetAdditionalPuzzleTile (DraggedTile.RealCoord,DragDirection,PositionDelta,Shift,out additionalPuzzleTileRight,out additionalPuzzleTileReal);
 					this.GridManager.AdditionalPuzzleSetPosition (PositionDelta,additionalPuzzleTileReal,additionalPuzzleTileRight);
 					ShiftVersion.Set(Shift.Row);
 					if (ShiftVersion.Changed) {
@@ -96,15 +96,15 @@ namespace GameLogic {
 		}
 		void StopDrag () {
 			if (DragDirection!=Puzzle5Progress.DragDirectionType.None) {
-				MoveResult moveResult=this.Progress.Move (DragedTile.RealCoord,DragDirection,Shift,PositionDelta);
+				MoveResult moveResult=this.Progress.Move (DraggedTile.RealCoord,DragDirection,Shift,PositionDelta);
 				this.FxController.Execute (moveResult);
 			}
-			this.DragedTileList.Clear ();
+			this.DraggedTileList.Clear ();
 			this.Drag=false;
-			this.DragedTile=null;
+			this.DraggedTile=null;
 		}
 		void SetDragShift (Vector3 positionDelta) {
-			foreach (Puzzle5TileRender puzzleTile in this.DragedTileList) {
+			foreach (Puzzle5TileRender puzzleTile in this.DraggedTileList) {
 				Index2<RealCoord> realPosition=puzzleTile.RealCoord.Plus (this.Shift);
 				realPosition=this.Progress.SetInfoReal.Mod (realPosition);
 				puzzleTile.SetPosition (realPosition, positionDelta);
@@ -113,9 +113,9 @@ namespace GameLogic {
 
 		void SelectDirection (Puzzle5Progress.DragDirectionType directionType) {
 			DragDirection=directionType;
-			foreach (Index2<RightCoord> rightPosition in Progress.GetList(DragedTile.RealCoord,directionType)) {
-				if (DragedTile.RightCoord!=rightPosition) {
-					DragedTileList.Add (GridManager.GetPuzzleTile(rightPosition));
+			foreach (Index2<RightCoord> rightPosition in Progress.GetList(DraggedTile.RealCoord,directionType)) {
+				if (DraggedTile.RightCoord!=rightPosition) {
+					DraggedTileList.Add (GridManager.GetPuzzleTile(rightPosition));
 				}
 			}
 		}
@@ -131,7 +131,7 @@ namespace GameLogic {
 				projectorVar.SetProj (ref realCoord,indexVarMax);
 			}
 
-			projectorConst.CopyProj (ref realCoord,DragedTile.RealCoord);
+			projectorConst.CopyProj (ref realCoord,DraggedTile.RealCoord);
 			isMin=projectorVar.GetProj (realCoord)==indexVarMin;
 			isMax=projectorVar.GetProj (realCoord)==indexVarMax;
 			return realCoord;
@@ -144,7 +144,7 @@ namespace GameLogic {
 					if (Input.GetMouseButtonDown(0)&&!Drag) {
 						Drag=true;
 						DragDirection=Puzzle5Progress.DragDirectionType.None;
-						DragedTile=selectedTile;
+						DraggedTile=selectedTile;
 						Shift=new IndexDelta2<RealCoord> (0,0);
 						PositionDelta=Vector3.zero;
 						TileStart=selectedTile.CurrentPosition;
@@ -160,7 +160,7 @@ namespace GameLogic {
 		protected override void OnWin() {
 			GridManager.HideSelection ();
 		}
-		protected override string GetPuzzleDesription() {
+		protected override string GetPuzzleDescription() {
 			return StateMachineData.GetLocalizedText(LocalizedTextType.PuzzleDescription5);
 		}
 		public override void OnUpdate(float elapse) {

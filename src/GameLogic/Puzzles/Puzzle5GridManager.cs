@@ -18,7 +18,7 @@ namespace GameLogic
             CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle5Progress.StartSettings.LevelIndex).SetColliderEnabled(false);
 
             PuzzleTileSelection = new PuzzleTileSelection(PuzzleGameObject);
-            PuzzleTileSelection.Color = PuzzleTileSelection.GreedColor;
+            PuzzleTileSelection.Color = PuzzleTileSelection.GreenColor;
 
             foreach (var rightIndex in PuzzleTile.SetInfo) {
                 var tile = new Puzzle5TileRender(puzzle5Progress.SetInfoReal, puzzle5Progress.Array[rightIndex], PuzzleGameObject, rightIndex, puzzle5Progress.StartSettings.LevelIndex, assetBundleManager);

@@ -12,11 +12,11 @@ namespace GameLogic
 
         Puzzle6Progress.DragDirectionType DragDirection;
         bool Drag;
-        Puzzle6TileRender DragedTile;
+        Puzzle6TileRender DraggedTile;
         Vector3 TileDelta;
-        List<Index1<RightRow>> DragedRowList;
-        List<Index1<RightColumn>> DragedColumnList;
-        readonly List<Puzzle6TileRender> DragedTileList = new List<Puzzle6TileRender>();
+        List<Index1<RightRow>> DraggedRowList;
+        List<Index1<RightColumn>> DraggedColumnList;
+        readonly List<Puzzle6TileRender> DraggedTileList = new List<Puzzle6TileRender>();
 
         public Puzzle6Controller(LevelNumber levelNumber, Puzzle6StartSettings puzzle6StartSettings, PuzzlePanelGui puzzlePanelGui, PuzzleTopRightPanelGui puzzleTopRightPanelGui,
             PuzzleTopLeftPanelGui puzzleTopLeftPanelGui, PuzzleHelpPanelGui puzzleHelpPanelGui, PuzzleCompletedPanelGui puzzleCompletedPanelGui,
@@ -40,7 +40,7 @@ namespace GameLogic
             GridManager.HideSelection();
         }
 
-        protected override string GetPuzzleDesription() {
+        protected override string GetPuzzleDescription() {
             return StateMachineData.GetLocalizedText(LocalizedTextType.PuzzleDescription6);
         }
 
@@ -65,7 +65,7 @@ namespace GameLogic
                 if (Input.GetMouseButtonDown(0) && !FxController.InProcess()) {
                     Drag = true;
                     DragDirection = Puzzle6Progress.DragDirectionType.None;
-                    DragedTile = tile;
+                    DraggedTile = tile;
                     TileDelta = PuzzleHelper.GetPositionLocal(GridManager.GetRealCoord(tile.RightCoord), 0.5f) - GridManager.GetMousePosition(Camera, 0.5f);
                 }
             } else {
@@ -75,7 +75,7 @@ namespace GameLogic
 
         void DragUpdate() {
             // the pointer's offset from the dragged tile's cell
-            Vector3 positionDelta = GridManager.GetMousePosition(Camera, 0.5f) + TileDelta - PuzzleHelper.GetPositionLocal(GridManager.GetRealCoord(DragedTile.RightCoord), 0.5f);
+            Vector3 positionDelta = GridManager.GetMousePosition(Camera, 0.5f) + TileDelta - PuzzleHelper.GetPositionLocal(GridManager.GetRealCoord(DraggedTile.RightCoord), 0.5f);
             positionDelta.z = 0f;
             switch (DragDirection) {
                 case Puzzle6Progress.DragDirectionType.None:
@@ -86,16 +86,16 @@ namespace GameLogic
                 case Puzzle6Progress.DragDirectionType.Horisontal:
                     positionDelta.y = 0f;
                     positionDelta.x = Step(positionDelta.x,
-                        shift => Progress.CanShiftColunm(DragedColumnList, shift),
-                        shift => Progress.ShiftColumn(DragedColumnList, shift));
-                    GridManager.SetDragPosition(DragedTileList, positionDelta);
+                        shift => Progress.CanShiftColumn(DraggedColumnList, shift),
+                        shift => Progress.ShiftColumn(DraggedColumnList, shift));
+                    GridManager.SetDragPosition(DraggedTileList, positionDelta);
                     break;
                 case Puzzle6Progress.DragDirectionType.Vertical:
                     positionDelta.x = 0f;
                     positionDelta.y = -Step(-positionDelta.y,
-                        shift => Progress.CanShiftRow(DragedRowList, shift),
-                        shift => Progress.ShiftRow(DragedRowList, shift));
-                    GridManager.SetDragPosition(DragedTileList, positionDelta);
+                        shift => Progress.CanShiftRow(DraggedRowList, shift),
+                        shift => Progress.ShiftRow(DraggedRowList, shift));
+                    GridManager.SetDragPosition(DraggedTileList, positionDelta);
                     break;
             }
             if (!Input.GetMouseButton(0)) {
@@ -124,23 +124,23 @@ namespace GameLogic
         void SelectDirection(Puzzle6Progress.DragDirectionType directionType) {
             DragDirection = directionType;
             if (directionType == Puzzle6Progress.DragDirectionType.Horisontal) {
-                DragedColumnList = Progress.GetColumnList(DragedTile.RightCoord).ToList();
-                DragedTileList.AddRange(GridManager.PuzzleTile.Where(tile => DragedColumnList.Contains(Progress.SetInfoRight.Projector2.GetProj(tile.RightCoord))));
+                DraggedColumnList = Progress.GetColumnList(DraggedTile.RightCoord).ToList();
+                DraggedTileList.AddRange(GridManager.PuzzleTile.Where(tile => DraggedColumnList.Contains(Progress.SetInfoRight.Projector2.GetProj(tile.RightCoord))));
             } else {
-                DragedRowList = Progress.GetRowList(DragedTile.RightCoord).ToList();
-                DragedTileList.AddRange(GridManager.PuzzleTile.Where(tile => DragedRowList.Contains(Progress.SetInfoRight.Projector1.GetProj(tile.RightCoord))));
+                DraggedRowList = Progress.GetRowList(DraggedTile.RightCoord).ToList();
+                DraggedTileList.AddRange(GridManager.PuzzleTile.Where(tile => DraggedRowList.Contains(Progress.SetInfoRight.Projector1.GetProj(tile.RightCoord))));
             }
         }
 
         void StopDrag() {
             if (DragDirection == Puzzle6Progress.DragDirectionType.Horisontal) {
-                FxController.Execute(Progress.DetachColumn(DragedColumnList));
+                FxController.Execute(Progress.DetachColumn(DraggedColumnList));
             } else if (DragDirection == Puzzle6Progress.DragDirectionType.Vertical) {
-                FxController.Execute(Progress.DetachRow(DragedRowList));
+                FxController.Execute(Progress.DetachRow(DraggedRowList));
             }
-            DragedTileList.Clear();
+            DraggedTileList.Clear();
             Drag = false;
-            DragedTile = null;
+            DraggedTile = null;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace GameLogic
             CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle6Progress.StartSettings.LevelIndex).SetColliderEnabled(false);
 
             PuzzleTileSelection = new PuzzleTileSelection(PuzzleGameObject);
-            PuzzleTileSelection.Color = PuzzleTileSelection.GreedColor;
+            PuzzleTileSelection.Color = PuzzleTileSelection.GreenColor;
 
             foreach (var rightIndex in PuzzleTile.SetInfo) {
                 var tile = new Puzzle6TileRender(puzzle6Progress.SetInfoReal, GetRealCoord(rightIndex), PuzzleGameObject, rightIndex, puzzle6Progress.StartSettings.LevelIndex, assetBundleManager);

@@ -110,7 +110,7 @@ namespace GameLogic
             }
         }
 
-        public bool CanShiftColunm(List<Index1<RightColumn>> rightColumnList, int shift) {
+        public bool CanShiftColumn(List<Index1<RightColumn>> rightColumnList, int shift) {
             return CanShiftGeneric<RightColumn, RealColumn>(rightColumnList, shift, ColumnArray, SetInfoReal.Projector2.SetInfo);
         }
 
@@ -141,8 +141,8 @@ namespace GameLogic
         public static MoveResult ShiftGeneric<TRightIndex, TRealIndex>(List<Index1<TRightIndex>> rightColumnList, int shift,
             Array1<TRightIndex, Index1<TRealIndex>> array, Func<Dictionary<Index1<TRightIndex>, Index1<TRealIndex>>, FxProcess> fxProcessConstructor) where TRightIndex : SetInfo1<TRightIndex> {
             var realColumnList = rightColumnList.Select(coord => array[coord]).ToList();
-            Index1<TRealIndex> maxRealColumn = Helper.Maximize2(realColumnList, i => i);
-            Index1<TRealIndex> minRealColumn = Helper.Minimize2(realColumnList, i => i);
+            Index1<TRealIndex> maxRealColumn = Helper.Maximize(realColumnList, i => i);
+            Index1<TRealIndex> minRealColumn = Helper.Minimize(realColumnList, i => i);
 
             Index1<TRealIndex> frontRealColumn = shift > 0 ? maxRealColumn : minRealColumn;
             Index1<TRealIndex> backRealColumn = shift > 0 ? minRealColumn : maxRealColumn;

@@ -32,7 +32,7 @@ namespace GameLogic
             GridManager.HideSelection();
         }
 
-        protected override string GetPuzzleDesription() {
+        protected override string GetPuzzleDescription() {
             return StateMachineData.GetLocalizedText(LocalizedTextType.Puzzle07);
         }
 

@@ -12,7 +12,7 @@ namespace GameLogic
         readonly PuzzleTileSelection PuzzleTileSelection;
 
         readonly Puzzle7Progress Progress;
-        readonly PuzzleTileRender PuzzleBackgrounRender;
+        readonly PuzzleTileRender PuzzleBackgroundRender;
 
         public Puzzle7GridManager(Puzzle7Progress puzzle7Progress, AssetBundleManager assetBundleManager) : base(puzzle7Progress, assetBundleManager) {
 
@@ -20,11 +20,11 @@ namespace GameLogic
 
             PuzzleTile = new Array2<RightCoord, Puzzle7TileRender>(PuzzleProgress.SetInfoRight);
 
-            PuzzleBackgrounRender = CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle7Progress.StartSettings.LevelIndex);
-            PuzzleBackgrounRender.SetColliderEnabled(false);
+            PuzzleBackgroundRender = CreateBackground<RightCoord>(PuzzleTile.SetInfo, PuzzleTileRender.MaterialType.Blue, puzzle7Progress.StartSettings.LevelIndex);
+            PuzzleBackgroundRender.SetColliderEnabled(false);
 
             PuzzleTileSelection = new PuzzleTileSelection(PuzzleGameObject);
-            PuzzleTileSelection.Color = PuzzleTileSelection.GreedColor;
+            PuzzleTileSelection.Color = PuzzleTileSelection.GreenColor;
 
             foreach (var rightIndex in PuzzleTile.SetInfo) {
                 Index2<RealCoord> realIndex = puzzle7Progress.Array[rightIndex];

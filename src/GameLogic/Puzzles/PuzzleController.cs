@@ -68,7 +68,7 @@ namespace GameLogic
 
         protected abstract TFxController ConstructPuzzleFxController(TGridManager gridManager);
 
-        protected abstract string GetPuzzleDesription();
+        protected abstract string GetPuzzleDescription();
 
         protected abstract void OnWin();
 
@@ -78,7 +78,7 @@ namespace GameLogic
         }
 
         public void RefreshLocalization() {
-            PuzzleHelpPanelGui.SetDescription(GetPuzzleDesription());
+            PuzzleHelpPanelGui.SetDescription(GetPuzzleDescription());
         }
 
         public virtual void OnUpdate(float elapse) {
@@ -121,7 +121,7 @@ namespace GameLogic
         public void OnPuzzleHelpButtonClick() {
             if (!Won) {
                 HelpShowed = true;
-                PuzzleHelpPanelGui.SetDescription(GetPuzzleDesription());
+                PuzzleHelpPanelGui.SetDescription(GetPuzzleDescription());
                 PuzzleHelpPanelGui.SetVisible(true);
                 DimPanelGui.SetVisible(true, false);
             }

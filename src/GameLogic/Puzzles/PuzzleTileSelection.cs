@@ -5,7 +5,7 @@ namespace GameLogic
 {
     // A frame that follows the selected tile.
     public class PuzzleTileSelection {
-        public static readonly Color GreedColor = new Color(0.3f, 0.9f, 0.3f, 1f);
+        public static readonly Color GreenColor = new Color(0.3f, 0.9f, 0.3f, 1f);
 
         readonly GameObject GameObject;
         readonly Material Material;

@@ -13,7 +13,7 @@ namespace GameLogic {
 			UnityEngine.Object.DontDestroyOnLoad(GameObject);
 		}
 
-		public Sprite GetCrystalSpriteName(Index1<PaletteSlot> index1) {
+		public Sprite GetCrystalSprite(Index1<PaletteSlot> index1) {
 			return SpriteReferenceMono.GetSprite("color_crystal_" + Helper.Digit2(index1.Value));
 		}
 	}

@@ -84,11 +84,11 @@ namespace GameLogic
 		{
 			var levelTable = dataBase.GetLevel(levelNumber.Level);
 			var sublevelTable = dataBase.GetSublevelTable(levelNumber.Sublevel);
-			if (levelNumber.Sublevel == GameplayHelper.BonusSubevelIndex)
+			if (levelNumber.Sublevel == GameplayHelper.BonusSublevelIndex)
 			{
 				return sublevelTable.Money + levelTable.MoneyBonus;
 			}
-			if (levelNumber.Sublevel == GameplayHelper.PuzzleSubevelIndex)
+			if (levelNumber.Sublevel == GameplayHelper.PuzzleSublevelIndex)
 			{
 				return sublevelTable.Money + levelTable.MoneyPuzzle;
 			}

@@ -90,9 +90,9 @@ namespace GameLogic
 			sw.WriteLine();
 			foreach (var row in levelData.LevelGrid.LevelRow)
 			{
-				foreach (var coloumn in levelData.LevelGrid.LevelColumn)
+				foreach (var column in levelData.LevelGrid.LevelColumn)
 				{
-					var index = levelData.LevelGrid.GetIndex(row, coloumn);
+					var index = levelData.LevelGrid.GetIndex(row, column);
 					if (levelData.CellColor.Get(index).IsEmptyColor())
 					{
 						sw.Write(".\t");
@@ -205,11 +205,11 @@ namespace GameLogic
 
 		static public LevelNumber NameToLevelNumber(string name)
 		{
-			var index = name.IndexOf('_');
-			var parseFirstIndex = name.IndexOf('_', index + 1);
+			var firstUnderscore = name.IndexOf('_');
+			var secondUnderscore = name.IndexOf('_', firstUnderscore + 1);
 
-			var level = name.Substring(index + 1, parseFirstIndex - index - 1);
-			var sublevel = name.Substring(parseFirstIndex + 1);
+			var level = name.Substring(firstUnderscore + 1, secondUnderscore - firstUnderscore - 1);
+			var sublevel = name.Substring(secondUnderscore + 1);
 			return new LevelNumber(new Index1<LevelSet>(int.Parse(level)), new Index1<SublevelSet>(int.Parse(sublevel)));
 		}
 

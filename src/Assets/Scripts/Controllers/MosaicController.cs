@@ -156,10 +156,10 @@ namespace GameLogic
 			{
 				BotMove botMove = BotMoveList.First();
 
-				Cortege2<bool, MoveResult> executePoly = LevelProgress.MakeMove(botMove);
-				FxController.Execute(executePoly.Second);
+				Cortege2<bool, MoveResult> botMoveResult = LevelProgress.MakeMove(botMove);
+				FxController.Execute(botMoveResult.Second);
 
-				if (executePoly.First)
+				if (botMoveResult.First)
 				{
 					BotMoveList.RemoveAt(0);
 				}
@@ -197,9 +197,9 @@ namespace GameLogic
 
 		private void UpdateControl()
 		{
-			var taggetCellCoord = GetMouseCellCoord();
+			var targetCellCoord = GetMouseCellCoord();
 			
-			var clickMode0ClickMode = LevelProgress.ClickMode;
+			var clickMode0 = LevelProgress.ClickMode;
 			var clickMode1 = LevelProgress.ClickMode == ClickMode.SetDot ? ClickMode.SetColor : ClickMode.SetDot;
 			var bonusType = LevelProgress.SelectedBonusType;
 
@@ -208,16 +208,16 @@ namespace GameLogic
 				UnselectBonus();
 			}
 
-			if (taggetCellCoord.IsJust && MosaicEyeController.LevelProgressState == LevelProgress.StateType.Gameplay &&
+			if (targetCellCoord.IsJust && MosaicEyeController.LevelProgressState == LevelProgress.StateType.Gameplay &&
 				StateMachine.IsStateFocused())
 			{
-				FxController.SetShakedCell(bonusType, taggetCellCoord.Value);
-				LightController.Set(taggetCellCoord.Value);
+				FxController.SetShakedCell(bonusType, targetCellCoord.Value);
+				LightController.Set(targetCellCoord.Value);
 
-				CounterManager.Refresh(taggetCellCoord);
+				CounterManager.Refresh(targetCellCoord);
 
-				CheckMouseDown(taggetCellCoord.Value, 0, clickMode0ClickMode);
-				CheckMouseDown(taggetCellCoord.Value, 1, clickMode1);
+				CheckMouseDown(targetCellCoord.Value, 0, clickMode0);
+				CheckMouseDown(targetCellCoord.Value, 1, clickMode1);
 			}
 			else
 			{
@@ -229,17 +229,17 @@ namespace GameLogic
 
 			if (Input.GetMouseButtonUp(0))
 			{
-				if (CounterManager.Started && CounterManager.ClickMode == clickMode0ClickMode)
+				if (CounterManager.Started && CounterManager.ClickMode == clickMode0)
 				{
 					if (CounterManager.Selected)
 					{
-						if (clickMode0ClickMode == ClickMode.SetColor && LevelProgress.SelectedBonusType != BonusType.None)
+						if (clickMode0 == ClickMode.SetColor && LevelProgress.SelectedBonusType != BonusType.None)
 						{
 							MakeMoveBonus();
 						}
 						else
 						{
-							MakeMove(CounterManager.GetMoveList(), clickMode0ClickMode);
+							MakeMove(CounterManager.GetMoveList(), clickMode0);
 						}
 					}
 					else
@@ -249,7 +249,7 @@ namespace GameLogic
 				}
 			}
 
-			CheckMouseUp(0, clickMode0ClickMode);
+			CheckMouseUp(0, clickMode0);
 			CheckMouseUp(1, clickMode1);
 		}
 
@@ -440,7 +440,7 @@ namespace GameLogic
 
 		public void OnGridEyeStartOver()
 		{
-			FxController.HideAllExectPicture();
+			FxController.HideAllExceptPicture();
 		}
 
 		public void OnGridEyeEndOver()

@@ -30,7 +30,7 @@ namespace GameLogic
 		public LevelProgress.StateType LevelProgressState { get; private set; }
 		public bool ButtonsAvailable { get; private set; }
 
-		public float Visible { get { return (EyeVisibleVersion.CurrnetValue); } }
+		public float Visible { get { return (EyeVisibleVersion.CurrentValue); } }
 
 		public void OnUpdate(float elapse)
 		{
@@ -42,11 +42,11 @@ namespace GameLogic
 			Blue.OnUpdate(elapse);
 
 			TotalVisible.OnUpdate(elapse);
-			float totalAlphaMultiply = TotalVisible.ValueFloat * EyeVisibleVersion.CurrnetValue;
+			float totalAlphaMultiply = TotalVisible.ValueFloat * EyeVisibleVersion.CurrentValue;
 			TotalVersionColor.Set(RenderHelper.WhiteColor(totalAlphaMultiply));
 
 			BorderVisible.OnUpdate(elapse);
-			BorderAlpha = BorderVisible.ValueFloat * EyeVisibleVersion.CurrnetValue;
+			BorderAlpha = BorderVisible.ValueFloat * EyeVisibleVersion.CurrentValue;
 			BorderVersionColor.Set(RenderHelper.WhiteColor(BorderAlpha));
 
 			LineColorVersion.Set(new Color(Red.Current, Green.Current, Blue.Current, BorderAlpha));

@@ -34,7 +34,7 @@ namespace GameLogic
 
 			if (VisibleVersion.Changed)
 			{
-				SpriteRenderer.color = RenderHelper.WhiteColor(VisibleVersion.CurrnetValue); 
+				SpriteRenderer.color = RenderHelper.WhiteColor(VisibleVersion.CurrentValue); 
 			}
 		}
 

@@ -6,14 +6,14 @@ namespace GameLogic
 {
 	public abstract class SettingsValue<T>
 	{
-		private T Value2;
+		private T CachedValue;
 
 		public T Value
 		{
-			get { return this.Value2; }
+			get { return this.CachedValue; }
 			set
 			{
-				this.Value2 = value;
+				this.CachedValue = value;
 				this.Set(value);
 			}
 		}
@@ -22,11 +22,11 @@ namespace GameLogic
 		{
 			if (this.Exist())
 			{
-				this.Value2 = this.Get();
+				this.CachedValue = this.Get();
 			}
 			else
 			{
-				this.Value2 = defaultValue;
+				this.CachedValue = defaultValue;
 				this.Set(defaultValue);
 			}
 		}

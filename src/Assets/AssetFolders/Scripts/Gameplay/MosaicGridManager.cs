@@ -134,9 +134,9 @@ public class MosaicGridManager
 			frame.transform.SetParent(MosaicSceneHierarchy.GridGameObject.transform);
 			frame.transform.localPosition = GridHelper.ToVector3Local((LevelData.LevelGrid.RowCount - 1) / 2f, (LevelData.LevelGrid.ColumnCount - 1) / 2f, 4.1f);
 			frame.transform.localScale = RenderHelper.FloatToScale(1);
-			var frameFrameSpriteRenderer = frame.GetComponent<SpriteRenderer>();
-			frameFrameSpriteRenderer.size = GridHelper.AbsVector3(GridHelper.CellCoordShiftToVector3Local(new Vector2(LevelData.LevelGrid.RowCount + 1.2f, LevelData.LevelGrid.ColumnCount + 1.2f)));
-			TotalSpriteRendererList.Add(frameFrameSpriteRenderer);
+			var frameSpriteRenderer = frame.GetComponent<SpriteRenderer>();
+			frameSpriteRenderer.size = GridHelper.AbsVector3(GridHelper.CellCoordShiftToVector3Local(new Vector2(LevelData.LevelGrid.RowCount + 1.2f, LevelData.LevelGrid.ColumnCount + 1.2f)));
+			TotalSpriteRendererList.Add(frameSpriteRenderer);
 		}
 
 		int horizontalCrossCount = LevelData.LevelGrid.RowCount / CrossStep;
@@ -174,8 +174,8 @@ public class MosaicGridManager
 			go.transform.SetParent(MosaicSceneHierarchy.GridGameObject.transform);
 			go.transform.localPosition = GridHelper.ToVector3Local(rowLine - 0.5f, -0.5f, 4.0f);
 			go.transform.localScale = RenderHelper.FloatToScale(1);
-			var frameFrameSpriteRenderer = go.GetComponent<SpriteRenderer>();
-			BorderSpriteRendererList.Add(frameFrameSpriteRenderer);
+			var frameSpriteRenderer = go.GetComponent<SpriteRenderer>();
+			BorderSpriteRendererList.Add(frameSpriteRenderer);
 		}
 
 		foreach (var columnLine in Helper.Traverse(LevelData.LevelGrid.ColumnCount + 1))
@@ -184,8 +184,8 @@ public class MosaicGridManager
 			go.transform.SetParent(MosaicSceneHierarchy.GridGameObject.transform);
 			go.transform.localPosition = GridHelper.ToVector3Local(-0.5f, -0.5f + columnLine, 4.0f);
 			go.transform.localScale = RenderHelper.FloatToScale(1);
-			var frameFrameSpriteRenderer = go.GetComponent<SpriteRenderer>();
-			BorderSpriteRendererList.Add(frameFrameSpriteRenderer);
+			var frameSpriteRenderer = go.GetComponent<SpriteRenderer>();
+			BorderSpriteRendererList.Add(frameSpriteRenderer);
 		}
 	}
 
@@ -193,11 +193,11 @@ public class MosaicGridManager
 	const float SpecularCoordTimeShift = 0.2f;
 	const float SpecularLength = 1.0f;
 
-	float GetColorSpeculatAlpha(Index2<LevelGrid> coord)
+	float GetColorSpecularAlpha(Index2<LevelGrid> coord)
 	{
 		var timeShift = (coord.Value1 + coord.Value2) * SpecularCoordTimeShift;
-		var repaetTime = Helper.Mod(Time - timeShift, ColorSpecularPeriod);
-		var normRepeatTime = repaetTime / SpecularLength;
+		var repeatTime = Helper.Mod(Time - timeShift, ColorSpecularPeriod);
+		var normRepeatTime = repeatTime / SpecularLength;
 		if (normRepeatTime > 1)
 		{
 			return 0;
@@ -256,11 +256,11 @@ public class MosaicGridManager
 			var shake = GetShakeShift(Time, GridShakeAnimator.Progress);
 			if (GridShakeAnimator.Finished)
 			{
-				MosaicSceneHierarchy.GridGameObject.transform.localPosition = MosaicSceneHierarchy.GridConer;
+				MosaicSceneHierarchy.GridGameObject.transform.localPosition = MosaicSceneHierarchy.GridCorner;
 			}
 			else
 			{
-				MosaicSceneHierarchy.GridGameObject.transform.localPosition = MosaicSceneHierarchy.GridConer + shake;
+				MosaicSceneHierarchy.GridGameObject.transform.localPosition = MosaicSceneHierarchy.GridCorner + shake;
 			}
 		}
 
@@ -270,7 +270,7 @@ public class MosaicGridManager
 			cellRender.OnUpdate(Time, elapse, GetCellPositionShift(cellRender.CellCoord), ShakedCellCoordList.Contains(cellRender.CellCoord));
 			if (MosaicEyeController.TotalVisible.IsOne())
 			{
-				cellRender.SetColorSpecularAlpha(GetColorSpeculatAlpha(pair.Index));
+				cellRender.SetColorSpecularAlpha(GetColorSpecularAlpha(pair.Index));
 			}
 		}
 
@@ -293,7 +293,7 @@ public class MosaicGridManager
 		{
 			modificator.OnUpdate(elapse);
 		}
-		PositionModificatorList.RemoveAll(p => p.TimeExired());
+		PositionModificatorList.RemoveAll(p => p.TimeExpired());
 	}
 
 	float Time;
@@ -599,7 +599,7 @@ public class MosaicGridManager
 		CellRender[cellCoord].ShowEmptyCell(shift, timeout);
 	}
 
-	public void HideAllExectPicture()
+	public void HideAllExceptPicture()
 	{
 		LineSpecular.SetVisible(false);
 	}

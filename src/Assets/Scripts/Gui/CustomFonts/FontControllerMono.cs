@@ -12,7 +12,7 @@ namespace GameLogic
 		
 		private void Start()
 		{
-			var text = RenderHelper.GetComponentRelyable<Text>(gameObject);
+			var text = RenderHelper.GetComponentReliable<Text>(gameObject);
 			text.font = LoadFont();
 			text.fontSize = Size;
 		}

@@ -37,14 +37,14 @@ namespace GameLogic
 		private void Load()
 		{
 			string text = ResourceLoader.ReadAllText(Path);
-			StringParser lParser = new StringParser(text);
+			StringParser parser = new StringParser(text);
 			
 			foreach (var index1 in Color.TraverseIndex())
 			{
-				lParser.ReadString(string.Format("{0}{1}", PaletteSlotToken, index1));
-				var r = lParser.ReadFloat();
-				var g = lParser.ReadFloat();
-				var b = lParser.ReadFloat();
+				parser.ReadString(string.Format("{0}{1}", PaletteSlotToken, index1));
+				var r = parser.ReadFloat();
+				var g = parser.ReadFloat();
+				var b = parser.ReadFloat();
 			
 				Color.Set(index1, new Color(r, g, b, 1.0f));
 			}

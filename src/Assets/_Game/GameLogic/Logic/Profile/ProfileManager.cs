@@ -260,7 +260,7 @@ namespace GameLogic
                 case SublevelType.Bonus:
                     // все подуровни должны быть пройдены на 2 звезды
                     return SetInfoHelper.SublevelSet
-                        .Where(i => i <= GameplayHelper.MainSubevelIndex)
+                        .Where(i => i <= GameplayHelper.MainSublevelIndex)
                         .All(index =>
                         {
                             var nextLevelNumber = new LevelNumber(levelNumber.Level, index);
@@ -275,7 +275,7 @@ namespace GameLogic
                         });
                 case SublevelType.Puzzle:
                     // этот уровен должен быть пройдени на 2 звезды
-                    var bonusState = GetSublevelState(new LevelNumber(levelNumber.Level, GameplayHelper.BonusSubevelIndex));
+                    var bonusState = GetSublevelState(new LevelNumber(levelNumber.Level, GameplayHelper.BonusSublevelIndex));
                     if (bonusState == null)
                     {
                         return false;
@@ -418,7 +418,7 @@ namespace GameLogic
 
         public LockStatus GetLockStatus2(Index1<LevelSet> levelIndex)
         {
-            var lockStatus = GetSublevelStateTypeLogic(new LevelNumber(levelIndex, GameplayHelper.MainSubevelIndex)) == SublevelStateType.Completed
+            var lockStatus = GetSublevelStateTypeLogic(new LevelNumber(levelIndex, GameplayHelper.MainSublevelIndex)) == SublevelStateType.Completed
                 ? LockStatus.None
                 : LockStatus.LockedByLevel;
 
@@ -676,7 +676,7 @@ namespace GameLogic
 
         private LockStatus CalcLockStatus(Index1<LevelSet> levelIndex)
         {
-            var state = GetSublevelStateTypeLogic(new LevelNumber(levelIndex, GameplayHelper.MainSubevelIndex));
+            var state = GetSublevelStateTypeLogic(new LevelNumber(levelIndex, GameplayHelper.MainSublevelIndex));
             if (state == SublevelStateType.Completed)
             {
                 if (levelIndex != SetInfoHelper.LevelSet.MaxIndex)
@@ -801,7 +801,7 @@ namespace GameLogic
             CurrentProfileRecord.Save();
         }
 
-        public void SyncUnlockedlevel()
+        public void SyncUnlockedLevel()
         {
             CurrentProfile.UnlockedLevelVisual = CurrentProfile.UnlockedLevelLogic;
             CurrentProfileRecord.Save();

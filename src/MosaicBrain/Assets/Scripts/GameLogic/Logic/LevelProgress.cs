@@ -310,7 +310,7 @@ namespace GameLogic
 			yield return LevelColorSlot.EmptyColor();
 		}
 
-		private void GenerateGroupLineProgress<T1>(Index1<LevelColorSlot> currentColorindex, LineProgress<T1> lineProgress, IEnumerable<Index1<LevelColorSlot>> line)
+		private void GenerateGroupLineProgress<T1>(Index1<LevelColorSlot> currentColorIndex, LineProgress<T1> lineProgress, IEnumerable<Index1<LevelColorSlot>> line)
 		{
 			var needEnable = false;
 			int firstPos = -1;
@@ -322,7 +322,7 @@ namespace GameLogic
 				int i = pair.Index;
 				if (!needEnable)
 				{
-					if (colorIndex.IsEqual(currentColorindex))
+					if (colorIndex.IsEqual(currentColorIndex))
 					{
 						needEnable = true;
 						firstPos = i;
@@ -330,7 +330,7 @@ namespace GameLogic
 				}
 				else
 				{
-					if (colorIndex.NotEqual(currentColorindex))
+					if (colorIndex.NotEqual(currentColorIndex))
 					{
 						lineProgress.GroupProgressList.Add(new GroupProgress(i - firstPos, firstPos, lineProgress.LineType, lineProgress.Index.Value, groupIndex));
 						++groupIndex;
@@ -1027,14 +1027,14 @@ namespace GameLogic
 					var colorProgress = ColorProgressList.Get(colorIndex);
 					CheckRowComplete(colorProgress, levelChangeset.CellCoord, moveResult, fxProcess, colorIndex.IsEqual(SelectedColorIndex), false);
 					CheckColumnComplete(colorProgress, levelChangeset.CellCoord, moveResult, fxProcess, colorIndex.IsEqual(SelectedColorIndex), false);
-					CheckComplete2(colorIndex, moveResult, fxProcess);
+					CheckColorComplete(colorIndex, moveResult, fxProcess);
 				}
 			}
 
 			CheckGameComplete(moveResult);
 		}
 
-		private void CheckComplete2(Index1<LevelColorSlot> colorIndex, MoveResult moveResult, FxProcess fxProcess)
+		private void CheckColorComplete(Index1<LevelColorSlot> colorIndex, MoveResult moveResult, FxProcess fxProcess)
 		{
 			var colorProgress = ColorProgressList.Get(colorIndex);
 			
@@ -1257,10 +1257,10 @@ namespace GameLogic
 					lineProgress.Completed = true;
 
 					var lineLength = lineProgress.Length;
-					foreach (var cortege in TraverseFromCenter(centerPosition, lineLength))
+					foreach (var pair in TraverseFromCenter(centerPosition, lineLength))
 					{
-						var i = cortege.Index;
-						var j = cortege.Object;
+						var i = pair.Index;
+						var j = pair.Object;
 						if (!lineCellInfo.CellOpened(j) && !lineCellInfo.CellDot(j))
 						{
 							var levelChangeset = lineCellInfo.GetSetDotChangeset(j);
@@ -1302,10 +1302,10 @@ namespace GameLogic
 				{
 					lineProgress.Completed = true;
 					var lineLength = lineProgress.Length;
-					foreach (var cortege in TraverseFromCenter(0, lineLength))
+					foreach (var pair in TraverseFromCenter(0, lineLength))
 					{
-						var i = cortege.Index;
-						var j = cortege.Object;
+						var i = pair.Index;
+						var j = pair.Object;
 						if (!lineCellInfo.CellOpened(j) && !lineCellInfo.CellDot(j))
 						{
 							var levelChangeset = lineCellInfo.GetSetDotChangeset(j);

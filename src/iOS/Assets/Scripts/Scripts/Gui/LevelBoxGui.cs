@@ -95,10 +95,10 @@ namespace GameLogic
 			SpriteReferenceMono = GameObject.GetComponent<SpriteReferenceMono> ();
 
 
-			LentaAnimator = RenderHelper.GetComponentRelyable<Animator> (Lenta.GameObject);
-			Star1Animator = RenderHelper.GetComponentRelyable<Animator> (Star1.GameObject);
-			Star2Animator = RenderHelper.GetComponentRelyable<Animator> (Star2.GameObject);
-			Star3Animator = RenderHelper.GetComponentRelyable<Animator> (Star3.GameObject);
+			LentaAnimator = RenderHelper.GetComponentReliable<Animator> (Lenta.GameObject);
+			Star1Animator = RenderHelper.GetComponentReliable<Animator> (Star1.GameObject);
+			Star2Animator = RenderHelper.GetComponentReliable<Animator> (Star2.GameObject);
+			Star3Animator = RenderHelper.GetComponentReliable<Animator> (Star3.GameObject);
 
 			Star1Position = new GameObjectGui (GetChild ("Star1Position"));
 			Star2Position = new GameObjectGui (GetChild ("Star2Position"));
@@ -177,10 +177,10 @@ namespace GameLogic
 			IconPuzzleCurrent.SetActive (IconPuzzleCurrentVisible.NoZero ());
 			IconPuzzleLocked.SetActive (IconPuzzleLockedVisible.NoZero ());
 
-			Lenta.SetCanvasGroupAlpha (LentaVisible.CurrnetValue ? 1 : 0);
-			Star1.SetCanvasGroupAlpha (Star1Visible.CurrnetValue ? 1 : 0);
-			Star2.SetCanvasGroupAlpha (Star2Visible.CurrnetValue ? 1 : 0);
-			Star3.SetCanvasGroupAlpha (Star3Visible.CurrnetValue ? 1 : 0);
+			Lenta.SetCanvasGroupAlpha (LentaVisible.CurrentValue ? 1 : 0);
+			Star1.SetCanvasGroupAlpha (Star1Visible.CurrentValue ? 1 : 0);
+			Star2.SetCanvasGroupAlpha (Star2Visible.CurrentValue ? 1 : 0);
+			Star3.SetCanvasGroupAlpha (Star3Visible.CurrentValue ? 1 : 0);
 
 			Lock.SetColor (RenderHelper.WhiteColor (LockVisible.ValueFloat));
 			IconSimpleCurrent.SetCanvasGroupAlpha (IconSimpleCurrentVisible.ValueFloat);
@@ -202,7 +202,7 @@ namespace GameLogic
 			
 		public void ShowStar(int star, bool skipProcess)
 		{
-			var isRegularSublevel = LevelNumber.Sublevel != GameplayHelper.PuzzleSubevelIndex;
+			var isRegularSublevel = LevelNumber.Sublevel != GameplayHelper.PuzzleSublevelIndex;
 
 			LentaVisible.Set (isRegularSublevel && star > 0);
 			Star1Visible.Set (isRegularSublevel && star >= 1);
@@ -210,16 +210,16 @@ namespace GameLogic
 			Star3Visible.Set (isRegularSublevel && star >= 3);
 
 			if (skipProcess) {
-				if (LentaVisible.CurrnetValue) {
+				if (LentaVisible.CurrentValue) {
 					AnimatorHelper.SetTrigger (LentaAnimator, AnimationTriggerType.ShowInstantly);
 				}
-				if (Star1Visible.CurrnetValue) {
+				if (Star1Visible.CurrentValue) {
 					AnimatorHelper.SetTrigger (Star1Animator, AnimationTriggerType.ShowInstantly);
 				}
-				if (Star2Visible.CurrnetValue) {
+				if (Star2Visible.CurrentValue) {
 					AnimatorHelper.SetTrigger (Star2Animator, AnimationTriggerType.ShowInstantly);
 				}
-				if (Star3Visible.CurrnetValue) {
+				if (Star3Visible.CurrentValue) {
 					AnimatorHelper.SetTrigger (Star3Animator, AnimationTriggerType.ShowInstantly);
 				}
 			} else {
