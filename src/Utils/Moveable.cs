@@ -83,7 +83,7 @@ namespace Utils
 			StopMove();
 		}
 
-		// the callers pass false or nothing as the last argument; what true meant is not known
+		// the last argument is not used
 		public void MoveWithConstTime(Vector3 target, float rate, Func<float, float> ease, bool flag = false)
 		{
 			From = Current;

@@ -15,7 +15,7 @@ namespace Game.Tests
 			game.Gui(label);
 		}
 
-		// Job 17 on mobile: completing all completes what the purchase lock leaves open (achievement 3 wants 3_1, behind it);
+		// On mobile, completing all completes what the purchase lock leaves open (achievement 3 wants 3_1, behind it);
 		// the language buttons switch the texts; the resets are kept across starts.
 		[Fact]
 		public void CheatsCompleteLevelsSwitchLanguageAndResetProfiles()
@@ -41,7 +41,7 @@ namespace Game.Tests
 			Assert.True(game.Active("ProfilePanelGui/NewProfilePanel"));
 		}
 
-		// Job 18, opened by the "debugtester" profile: paint, recolour from the palette, swap, rename (not to a taken name),
+		// The level editor, opened by the "debugtester" profile: paint, recolour from the palette, swap, rename (not to a taken name),
 		// remove, create, move, save (into the run's copy of the Resources), leave, test-play without touching the profile.
 		[Fact]
 		public void EditorEditsAndSavesLevelsAndTestPlaysThem()

@@ -19,7 +19,7 @@ namespace Game.Tests
 			var game = new GameRun(mobile);
 			var saved = ProgressTests.StartProfileManager();
 			saved.Create("Ann");
-			for (var sublevel = 1; sublevel <= 6; sublevel++)
+			for (var sublevel = 1; sublevel <= GameplayHelper.MainSublevelIndex.Value; sublevel++)
 				saved.CompleteSublevel(ProgressTests.At(1, sublevel), 3);
 			saved.BuyItem(new Index1<ItemSet>(1));
 			saved.SyncAchievementStore(new Index1<AchievementSet>(1));

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Job 14: the progress rules of ProfileManager, built as StartMono builds it, with a new profile.
+	// The progress rules of ProfileManager, built as StartMono builds it, with a new profile.
 	public class ProgressTests
 	{
 		private static ProfileManager NewProfile(bool mobile)
@@ -30,7 +30,7 @@ namespace Game.Tests
 
 		private static void CompleteMain(ProfileManager p, int level, int star)
 		{
-			for (var sublevel = 1; sublevel <= 6; sublevel++)
+			for (var sublevel = 1; sublevel <= GameplayHelper.MainSublevelIndex.Value; sublevel++)
 				p.CompleteSublevel(At(level, sublevel), star);
 		}
 
@@ -78,7 +78,7 @@ namespace Game.Tests
 			var p = NewProfile(mobile);
 			CompleteMain(p, 1, 2);
 			CompleteMain(p, 2, 2);
-			Assert.Equal(mobile ? LockStatus.LockedByPurchase : LockStatus.None, p.GetLockStatusLogic(new Index1<LevelSet>(2)));
+			Assert.Equal(mobile ? LockStatus.LockedByPurchase : LockStatus.None, p.GetLockStatusLogic(GameplayHelper.MobileLockedLevelIndex));
 			Assert.Equal(mobile ? SublevelStateType.Locked : SublevelStateType.Unlocked, State(p, 3, 1));
 			Assert.Equal(mobile, p.GetNeedPaywallButton());
 			if (mobile)

@@ -35,7 +35,7 @@ namespace Game.Tests
 			game.Seconds(1);
 			Assert.True(game.Active("LevelBoxContainerGui/Container/LevelBoxGui"));
 			var profile = Profile(game);
-			Assert.Equal(2, (int)PuzzleState(profile, level)["stateTypeLogic"]);
+			Assert.Equal((int)SublevelStateType.Completed, (int)PuzzleState(profile, level)["stateTypeLogic"]);
 			Assert.Equal(money + reward, (int)profile["money"]);
 		}
 
@@ -111,7 +111,7 @@ namespace Game.Tests
 			game.Gui("Cheats");
 			game.Gui("Complete all levels");
 			var profile = Profile(game);
-			PuzzleState(profile, level)["stateTypeLogic"] = 1;
+			PuzzleState(profile, level)["stateTypeLogic"] = (int)SublevelStateType.Unlocked;
 			profile["mainLevelCompleteShowed"] = true;
 			File.WriteAllText(ProfileFile(game), profile.ToJsonString());
 			game = new GameRun(dataFolder: game.DataFolder);
@@ -134,7 +134,7 @@ namespace Game.Tests
 		private static JsonNode Profile(GameRun game) => JsonNode.Parse(File.ReadAllText(ProfileFile(game)));
 
 		private static JsonNode PuzzleState(JsonNode profile, int level) =>
-			profile["sublevelStateList"].AsArray().Single(s => (int)s["levelNumber"]["level"] == level && (int)s["levelNumber"]["sublevel"] == 8);
+			profile["sublevelStateList"].AsArray().Single(s => (int)s["levelNumber"]["level"] == level && (int)s["levelNumber"]["sublevel"] == GameplayHelper.PuzzleSublevelIndex.Value);
 
 		// The pieces read off the scene: at each cell (row * Columns + column) the index of the tile's own cell, -1 for a hole.
 		private int[] Read(GameRun game)

@@ -10,7 +10,7 @@ namespace Game.Tests
 
 		private static int Money(GameRun game) => int.Parse(game.Text(Store + "MoneyText"));
 
-		// Job 15: the money won is shown and spent on a bonus upgrade and an item; the achievements won are marked new once.
+		// The money won is shown and spent on a bonus upgrade and an item; the achievements won are marked new once.
 		[Fact]
 		public void MoneyBuysBonusUpgradesAndItemsAndAchievementsAreShown()
 		{
@@ -45,8 +45,8 @@ namespace Game.Tests
 			Assert.False(game.Active(Store + "AchievementSlot_1/NewIcon"));
 		}
 
-		// Job 16: on mobile the store offers the unlock-all purchase at its price; billing answers unpaid and restores
-		// nothing, so it stays offered; once paid it is gone, until the cheat resets the purchase (job 17).
+		// On mobile the store offers the unlock-all purchase at its price; billing answers unpaid and restores
+		// nothing, so it stays offered; once paid it is gone, until the cheat resets the purchase.
 		[Fact]
 		public void UnlockAllIsOfferedOnMobileAndGoneOnlyOncePaid()
 		{

@@ -66,7 +66,7 @@ namespace GameLogic {
 			SoundVolume.InitDefault(1.0f);
 			MusicVolume.InitDefault(1.0f);
 			CurrentProfile.InitDefault(0);
-			ProfileVersion.InitDefault(1);
+			ProfileVersion.InitDefault(ProfileHelper.ProfileVersion);
 			ShowGridVariantIndex.InitDefault(0);
 			UseCustomCursor.InitDefault(false);
 			DarkTheme.InitDefault(false);

@@ -35,7 +35,7 @@ namespace GameLogic
         {
             var json = ProfilePlayerPrefsValue.Value;
             UnityEngine.Debug.Log(json);
-            Profile = ProfileHelper.Deserialize(json, 1);
+            Profile = ProfileHelper.Deserialize(json, ProfileHelper.ProfileVersion);
         }
 
         public void MoveFrom(ProfileRecord record)
