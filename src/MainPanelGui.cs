@@ -36,8 +36,7 @@ namespace GameLogic {
         }
 
         public static MainPanelGui Find(IStateMachineShowTooltipPanel stateMachine) {
-            UnityEngine.GameObject gameObject = RenderHelper.Find("MainPanelGui");
-            return new MainPanelGui(stateMachine, gameObject);
+            return new MainPanelGui(stateMachine, RenderHelper.Find("MainPanelGui"));
         }
 
         public void SetListener(IListener listener) {

@@ -161,10 +161,9 @@ namespace GameLogic
 
         public static HelpPanelGui Find(IStateMachineShowTooltipPanel stateMachine, ILocalizer localizer)
         {
-            var GameObject = RenderHelper.Find("HelpPanelGui");
             return new HelpPanelGui(
                 stateMachine,
-                GameObject,
+                RenderHelper.Find("HelpPanelGui"),
                 localizer);
         }
 

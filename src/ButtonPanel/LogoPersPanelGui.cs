@@ -38,10 +38,9 @@ namespace GameLogic
 
         public static LogoPersPanelGui Find(AssetBundleManager assetBundleManager)
         {
-            var GameObject = RenderHelper.Find("LogoPersPanelGui");
             return new LogoPersPanelGui(
                 assetBundleManager,
-                GameObject);
+                RenderHelper.Find("LogoPersPanelGui"));
         }
 
         public void SetTrigger(AnimationTriggerType type)

@@ -371,7 +371,7 @@ namespace UnityEngine
 		private static readonly HttpClient Client = new HttpClient();
 		private readonly Task<string> Request;
 
-		public WWW(string url) : this(url, (WWWForm)null) { }
+		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
 		{
 			Request = Send(url, form);

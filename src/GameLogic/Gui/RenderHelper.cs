@@ -17,7 +17,7 @@ namespace GameLogic
 
 		public static GameObject CreateGameObject(string prefabPath)
 		{
-			return (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefabPath));
+			return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefabPath));
 		}
 
 		public static void DestroyGameObject(GameObject gameObject)

@@ -1,5 +1,4 @@
 using DataBaseLib;
-using System;
 using UnityEngine;
 using Utils;
 
@@ -268,10 +267,9 @@ namespace GameLogic
 			else
 			{
 				Quaternion rotation = Quaternion.Euler(0.0f, 0.0f, shake ? GetShakeRotation(CellCoord, time) : 0);
-				Vector3 globalShiftVector1 = globalShiftVector;
-				CellColorGameObject.transform.localPosition = CurrentPositionColor + globalShiftVector1;
-				CellDotGameObject.transform.localPosition = CurrentPositionDot + globalShiftVector1;
-				CellMistakeGameObject.transform.localPosition = CurrentPositionMistake + globalShiftVector1;
+				CellColorGameObject.transform.localPosition = CurrentPositionColor + globalShiftVector;
+				CellDotGameObject.transform.localPosition = CurrentPositionDot + globalShiftVector;
+				CellMistakeGameObject.transform.localPosition = CurrentPositionMistake + globalShiftVector;
 				
 				CellColorGameObject.transform.localRotation = rotation;
 				CellDotGameObject.transform.localRotation = rotation;
@@ -282,7 +280,7 @@ namespace GameLogic
 		public static Vector3 Spiral(float progress, float amplitude, Index2<LevelGrid> cellCoord)
 		{
 			int k = Helper.Mod(cellCoord.Row * 3 + cellCoord.Column * 2 + 4, 9) - 4; // [-4 .. 4]
-			return new Vector3(Mathf.Cos(progress * k * (float)Math.PI), Mathf.Sin(progress * k * (float)Math.PI), 0 ) * Helper.Impulse(progress) * amplitude;
+			return new Vector3(Mathf.Cos(progress * k * Mathf.PI), Mathf.Sin(progress * k * Mathf.PI), 0 ) * Helper.Impulse(progress) * amplitude;
 		}
 
 		public static float GetShakeRotation(Index2<LevelGrid> cellCoord, float time)

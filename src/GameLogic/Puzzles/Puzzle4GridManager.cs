@@ -15,7 +15,7 @@ namespace GameLogic {
 			this.PuzzleTile=new Array2<RightCoord,Puzzle4TileRender> (PuzzleProgress.SetInfoRight);
 			this.PuzzleTileCollider=new Array2<RealCoord,Puzzle4TileColliderRender> (realCoord);
 			this.PuzzleTileSelection=new PuzzleTileSelection (this.PuzzleGameObject);
-			this.PuzzleTileSelection.Color=GameLogic.PuzzleTileSelection.GreenColor;
+			this.PuzzleTileSelection.Color=PuzzleTileSelection.GreenColor;
 			this.PuzzleBackgroundRender=CreateBackground (this.PuzzleTile.SetInfo,PuzzleTileRender.MaterialType.Blue,puzzle4Progress.StartSettings.LevelIndex);
 			this.PuzzleBackgroundRender.SetColliderEnabled (false);
 			foreach (Index2<RealCoord> puzzleColliderTileIndex in this.PuzzleTileCollider.TraverseIndex ()) {

@@ -178,11 +178,8 @@ namespace GameLogic
         public MoveResult DetachGeneric<TRightIndex, TRealIndex>(List<Index1<TRightIndex>> draggedRightColumnList, Array1<TRightIndex, Index1<TRealIndex>> array, Func<Dictionary<Index1<TRightIndex>, Index1<TRealIndex>>, FxProcess> fxProcessConstructor) where TRightIndex : SetInfo1<TRightIndex> {
             MoveResult result = new MoveResult();
 
-            FxProcess moveFxProcess = null;
-            {
-                var resultDictionary = draggedRightColumnList.ToDictionary(rightColumn => rightColumn, rightColumn => array[rightColumn]);
-                moveFxProcess = result.Add(fxProcessConstructor(resultDictionary));
-            }
+            var resultDictionary = draggedRightColumnList.ToDictionary(rightColumn => rightColumn, rightColumn => array[rightColumn]);
+            FxProcess moveFxProcess = result.Add(fxProcessConstructor(resultDictionary));
 
             var offsetFxProcess = result.Add(new TimeoutFxProcess(0.5f, FxProcess.GroupType.PuzzleSimple));
             offsetFxProcess.StartAfter(moveFxProcess);

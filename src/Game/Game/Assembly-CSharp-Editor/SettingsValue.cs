@@ -232,7 +232,7 @@ namespace GameLogic
 
 		protected override bool Get()
 		{
-			return PlayerPrefs.GetInt(this.Param) == 0 ? false : true;
+			return PlayerPrefs.GetInt(this.Param) != 0;
 		}
 
 		protected override void Set(bool value)

@@ -10,7 +10,7 @@ using Utils;
 namespace GameLogic
 {
 public class MosaicGridManager
-	: GameLogic.IRender
+	: IRender
 {
 	readonly ResourceReferenceManager ResourceReferenceManager;
 	readonly SettingsManager SettingsManager;
@@ -44,7 +44,7 @@ public class MosaicGridManager
 
 	const int CrossStep = 5;
 
-	public MosaicGridManager(ResourceReferenceManager resourceReferenceManager, GameLogic.IStateMachineShowTooltipPanel stateMachine, SettingsManager settingsManager, MosaicSceneHierarchy mosaicSceneHierarchy, LevelData levelData, LevelProgress levelProgress, PaletteData paletteData, MosaicEyeController mosaicEyeController)
+	public MosaicGridManager(ResourceReferenceManager resourceReferenceManager, IStateMachineShowTooltipPanel stateMachine, SettingsManager settingsManager, MosaicSceneHierarchy mosaicSceneHierarchy, LevelData levelData, LevelProgress levelProgress, PaletteData paletteData, MosaicEyeController mosaicEyeController)
 	{
 		SettingsManager = settingsManager;
 		ResourceReferenceManager = resourceReferenceManager;
@@ -160,11 +160,11 @@ public class MosaicGridManager
 
 				var horizontalScaleX = column == verticalCrossCount - 2 ? 4.5f : 4;
 				var horizontalScale = new Vector3(horizontalScaleX, 1, 1);
-				CreateCross("Gameplay/CrossHorisontalPref", GridHelper.ToVector3Local((row + 1) * CrossStep - 1, (column + 1) * CrossStep - 0.5f + 0.5f, 0.1f), horizontalScale);
+				CreateCross("Gameplay/CrossHorisontalPref", GridHelper.ToVector3Local((row + 1) * CrossStep - 1, (column + 1) * CrossStep, 0.1f), horizontalScale);
 
 				var verticalScaleY = row == horizontalCrossCount - 2 ? 4.5f : 4;
 				var verticalScale = new Vector3(1, verticalScaleY, 1);
-				CreateCross("Gameplay/CrossVerticalPref", GridHelper.ToVector3Local((row + 1) * CrossStep - 0.5f + 0.5f, (column + 1) * CrossStep - 1, 0.1f), verticalScale);
+				CreateCross("Gameplay/CrossVerticalPref", GridHelper.ToVector3Local((row + 1) * CrossStep, (column + 1) * CrossStep - 1, 0.1f), verticalScale);
 			}
 		}
 
@@ -174,8 +174,7 @@ public class MosaicGridManager
 			go.transform.SetParent(MosaicSceneHierarchy.GridGameObject.transform);
 			go.transform.localPosition = GridHelper.ToVector3Local(rowLine - 0.5f, -0.5f, 4.0f);
 			go.transform.localScale = RenderHelper.FloatToScale(1);
-			var frameSpriteRenderer = go.GetComponent<SpriteRenderer>();
-			BorderSpriteRendererList.Add(frameSpriteRenderer);
+			BorderSpriteRendererList.Add(go.GetComponent<SpriteRenderer>());
 		}
 
 		foreach (var columnLine in Helper.Traverse(LevelData.LevelGrid.ColumnCount + 1))
@@ -184,8 +183,7 @@ public class MosaicGridManager
 			go.transform.SetParent(MosaicSceneHierarchy.GridGameObject.transform);
 			go.transform.localPosition = GridHelper.ToVector3Local(-0.5f, -0.5f + columnLine, 4.0f);
 			go.transform.localScale = RenderHelper.FloatToScale(1);
-			var frameSpriteRenderer = go.GetComponent<SpriteRenderer>();
-			BorderSpriteRendererList.Add(frameSpriteRenderer);
+			BorderSpriteRendererList.Add(go.GetComponent<SpriteRenderer>());
 		}
 	}
 
@@ -363,8 +361,7 @@ public class MosaicGridManager
 
 	void RefreshCellClear(Index2<LevelGrid> cellCoord)
 	{
-		MosaicCellRender render = CellRender.Get(cellCoord);
-		render.SetEmpty();
+		CellRender.Get(cellCoord).SetEmpty();
 	}
 
 	public void RefreshCell(Index2<LevelGrid> cellCoord, bool animation, bool playSound)
@@ -393,7 +390,7 @@ public class MosaicGridManager
 		render.SetEmpty();
 	}
 
-	public GameLogic.BlastMoveFxObject BlastMove(Index2<LevelGrid> oldCellCoord, Index2<LevelGrid> newCellCoord, bool dot, Vector3 blastVector)
+	public BlastMoveFxObject BlastMove(Index2<LevelGrid> oldCellCoord, Index2<LevelGrid> newCellCoord, bool dot, Vector3 blastVector)
 	{
 		var render = CellRender.Get(newCellCoord);
 		RefreshCell(oldCellCoord, false, false);
@@ -413,8 +410,7 @@ public class MosaicGridManager
 	{
 		foreach (var cell in CellRender)
 		{
-			var cellCoord = cell.CellCoord;
-			RefreshCellClear(cellCoord);
+			RefreshCellClear(cell.CellCoord);
 		}
 		RefreshColorProgress();
 	}
@@ -423,8 +419,7 @@ public class MosaicGridManager
 	{
 		foreach (var cell in CellRender)
 		{
-			var cellCoord = cell.CellCoord;
-			RefreshCell(cellCoord, false, false);
+			RefreshCell(cell.CellCoord, false, false);
 		}
 		RefreshColorProgress();
 	}
@@ -546,12 +541,12 @@ public class MosaicGridManager
 		}
 	}
 
-	public GameLogic.IFxObject SetGroupCompletion(GameLogic.GroupProgress groupProgress)
+	public IFxObject SetGroupCompletion(GroupProgress groupProgress)
 	{
 		var progressRender = Find(groupProgress);
 		progressRender.Refresh();
 
-		LineCellInfo lineCellInfo = null;
+		LineCellInfo lineCellInfo;
 		if (groupProgress.LineType == LineType.Row)
 		{
 			lineCellInfo = new RowCellInfo(new Index1<LevelRow>(groupProgress.LineIndex), LevelProgress.SelectedColorIndex, LevelProgress);
@@ -570,13 +565,12 @@ public class MosaicGridManager
 		return progressRender.CreateWaveExplosion();
 	}
 
-	public void RemoveGroupCompletion(GameLogic.GroupProgress groupProgress)
+	public void RemoveGroupCompletion(GroupProgress groupProgress)
 	{
-		var progressRender = Find(groupProgress);
-		progressRender.Refresh();
+		Find(groupProgress).Refresh();
 	}
 
-	public GroupProgressRender Find(GameLogic.GroupProgress groupProgress)
+	public GroupProgressRender Find(GroupProgress groupProgress)
 	{
 		foreach (var colorProgressRender in ColorProgressRender)
 		{
@@ -589,12 +583,12 @@ public class MosaicGridManager
 		throw new Exception();
 	}
 
-	public GameLogic.FigureFxObject SetFigureCompletion(GameLogic.FigureProgress figureProgress)
+	public FigureFxObject SetFigureCompletion(FigureProgress figureProgress)
 	{
-		return new GameLogic.FigureFxObject(figureProgress, MosaicSceneHierarchy.GridGameObject);
+		return new FigureFxObject(figureProgress, MosaicSceneHierarchy.GridGameObject);
 	}
 
-	public void ShowEmptyCell(Index2<LevelGrid> cellCoord, UnityEngine.Vector2 shift, float timeout)
+	public void ShowEmptyCell(Index2<LevelGrid> cellCoord, Vector2 shift, float timeout)
 	{
 		CellRender[cellCoord].ShowEmptyCell(shift, timeout);
 	}

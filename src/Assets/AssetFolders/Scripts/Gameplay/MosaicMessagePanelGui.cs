@@ -29,8 +29,7 @@ public class MosaicMessagePanelGui
 
 	public static MosaicMessagePanelGui Find(ILocalizer localizer)
 	{
-		var gameObject = RenderHelper.Find("MosaicMessagePanelGui");
-		return new MosaicMessagePanelGui(localizer, gameObject);
+		return new MosaicMessagePanelGui(localizer, RenderHelper.Find("MosaicMessagePanelGui"));
 	}
 
 	public static MosaicMessagePanelGui Create(ILocalizer localizer, GameObject canvas)

@@ -352,9 +352,7 @@ namespace GameLogic
 				return new Cortege2<bool, MoveResult>(false, SwitchColor(botMove.SelectedColorIndex));
 			}
 
-			MoveResult moveResult = null;
-
-			moveResult = MakeMove(new[] { botMove.CellCoord }, botMove.ClickMode);
+			MoveResult moveResult = MakeMove(new[] { botMove.CellCoord }, botMove.ClickMode);
 
 			if (moveResult.MistakeCount > 0)
 			{

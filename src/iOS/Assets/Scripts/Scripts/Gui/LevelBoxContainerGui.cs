@@ -39,8 +39,7 @@ namespace GameLogic
 		public static LevelBoxContainerGui Find(ILocalizer localizer, IStateMachineShowTooltipPanel stateMachine, AssetBundleManager assetBundleManager)
 		{
 			var gameObject = RenderHelper.Find ("LevelBoxContainerGui");
-			var gui = new LevelBoxContainerGui (localizer, stateMachine, assetBundleManager, gameObject);
-			return gui;
+			return new LevelBoxContainerGui (localizer, stateMachine, assetBundleManager, gameObject);
 		}
 
 		public static LevelBoxContainerGui Create (ILocalizer localizer, IStateMachineShowTooltipPanel stateMachine, GameObject canvas, AssetBundleManager assetBundleManager)

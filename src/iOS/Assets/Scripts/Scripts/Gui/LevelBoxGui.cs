@@ -111,8 +111,7 @@ namespace GameLogic
 		{
 			var gameObject = RenderHelper.CreateGameObject ("Gui/LevelBoxGui");
 			var position = GetPosition (index);
-			var gui = new LevelBoxGui (parent, position, localizer, stateMachine, assetBundleManager, gameObject);
-			return gui;
+			return new LevelBoxGui (parent, position, localizer, stateMachine, assetBundleManager, gameObject);
 		}
 
 		static Vector2 GetPosition (Index1<SublevelSet> index)

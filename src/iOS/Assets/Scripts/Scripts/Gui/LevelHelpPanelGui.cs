@@ -33,8 +33,7 @@ namespace GameLogic
 		public static LevelHelpPanelGui Find()
 		{
 			var gameObject = RenderHelper.Find ("LevelHelpPanelGui");
-			var gui = new LevelHelpPanelGui (gameObject);
-			return gui;
+			return new LevelHelpPanelGui (gameObject);
 		}
 
 		public static LevelHelpPanelGui Create (GameObject canvas)
