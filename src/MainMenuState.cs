@@ -106,7 +106,7 @@ namespace GameLogic {
                 }
                 foreach(var languageId in StateMachineData.ApplicationConfig.UsedLanguageList) {
                     if (GUILayout.Button(languageId, GUILayout.Width(180), GUILayout.Height(50))) {
-                        StateMachineData.Data.SwitchLanguage(languageId);
+                        StateMachineData.DataBase.SwitchLanguage(languageId);
                         result = true;
                     }
                 }

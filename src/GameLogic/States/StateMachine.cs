@@ -142,11 +142,11 @@ namespace GameLogic
 
 		public void SwitchLanguage(string languageId)
 		{
-			StateMachineData.Data.SwitchLanguage(languageId);
+			StateMachineData.DataBase.SwitchLanguage(languageId);
 			RefreshLanguage();
 		}
 
-		// the texts may be switched through StateMachineData.Data too: keep the choice and refresh the screen
+		// the texts may be switched through StateMachineData.DataBase too: keep the choice and refresh the screen
 		private void RefreshLanguage()
 		{
 			var languageId = StateMachineData.DataBase.LanguageId;

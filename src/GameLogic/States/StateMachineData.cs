@@ -55,12 +55,6 @@ namespace GameLogic
 			FocusManager = focusManager;
 		}
 
-		// the data of the current language: Data.SwitchLanguage(id) reloads the texts, the state machine then saves the choice and refreshes the screen
-		public DataBase Data
-		{
-			get { return DataBase; }
-		}
-
 		public string GetLocalizedText(LocalizedTextType type)
 		{
 			return DataBase.GetLocalizedText(type);
