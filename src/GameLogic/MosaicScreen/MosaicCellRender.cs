@@ -174,7 +174,7 @@ namespace GameLogic
 				CellMistakeSpriteRendererDark.color = RenderHelper.WhiteColor(DotVisible.CurrentValue);
 			}
 			
-			Vector3 globalShiftVector = SceneHierarchy.CellCoordShiftToVector3Global(shift);
+			Vector3 shiftVector = GridHelper.CellCoordShiftToVector3Local(shift);
 
 			if (ShowEmptyTimeoutAnimator.Finished)
 			{
@@ -193,7 +193,7 @@ namespace GameLogic
 			}
 			else
 			{
-				CellEmptyGameObject.transform.localPosition = CurrentPositionEmpty + globalShiftVector;
+				CellEmptyGameObject.transform.localPosition = CurrentPositionEmpty + shiftVector;
 			}
 
 			if (NeedDestroyTrail)
@@ -267,9 +267,9 @@ namespace GameLogic
 			else
 			{
 				Quaternion rotation = Quaternion.Euler(0.0f, 0.0f, shake ? GetShakeRotation(CellCoord, time) : 0);
-				CellColorGameObject.transform.localPosition = CurrentPositionColor + globalShiftVector;
-				CellDotGameObject.transform.localPosition = CurrentPositionDot + globalShiftVector;
-				CellMistakeGameObject.transform.localPosition = CurrentPositionMistake + globalShiftVector;
+				CellColorGameObject.transform.localPosition = CurrentPositionColor + shiftVector;
+				CellDotGameObject.transform.localPosition = CurrentPositionDot + shiftVector;
+				CellMistakeGameObject.transform.localPosition = CurrentPositionMistake + shiftVector;
 				
 				CellColorGameObject.transform.localRotation = rotation;
 				CellDotGameObject.transform.localRotation = rotation;
