@@ -39,9 +39,9 @@ namespace MiniJSON
 			return result;
 		}
 
-		public static Func<object, List<T>> ConvertList<T>(Func<object, T> item)
+		public static Func<object, List<T>> ConvertList<T>(Func<object, T> itemConverter)
 		{
-			return obj => obj == null ? null : ((List<object>)obj).Select(item).ToList();
+			return obj => obj == null ? null : ((List<object>)obj).Select(itemConverter).ToList();
 		}
 
 		public static Func<object, T> ConvertEnum<T>(Func<int, T> fromInt)
@@ -71,9 +71,9 @@ namespace MiniJSON
 			return dict;
 		}
 
-		public static Func<List<T>, List<TResult>> SerializeList<T, TResult>(Func<T, TResult> item)
+		public static Func<List<T>, List<TResult>> SerializeList<T, TResult>(Func<T, TResult> itemSerializer)
 		{
-			return list => list == null ? null : list.Select(item).ToList();
+			return list => list == null ? null : list.Select(itemSerializer).ToList();
 		}
 	}
 }

@@ -11,9 +11,9 @@ namespace GameLogic {
 		readonly PuzzleTileSelection PuzzleTileSelection;
 		readonly PuzzleTileRender PuzzleBackgroundRender;
 		public Puzzle4GridManager (Puzzle4Progress puzzle4Progress,AssetBundleManager assetBundleManager):base (puzzle4Progress,assetBundleManager) {
-			RealCoord realCoord=new RealCoord (this.PuzzleProgress.SetInfoRight.Count1,this.PuzzleProgress.SetInfoRight.Count2,this.PuzzleProgress.SetInfoRight.StartIndex1,this.PuzzleProgress.SetInfoRight.StartIndex2);
+			RealCoord setInfoReal=new RealCoord (this.PuzzleProgress.SetInfoRight.Count1,this.PuzzleProgress.SetInfoRight.Count2,this.PuzzleProgress.SetInfoRight.StartIndex1,this.PuzzleProgress.SetInfoRight.StartIndex2);
 			this.PuzzleTile=new Array2<RightCoord,Puzzle4TileRender> (PuzzleProgress.SetInfoRight);
-			this.PuzzleTileCollider=new Array2<RealCoord,Puzzle4TileColliderRender> (realCoord);
+			this.PuzzleTileCollider=new Array2<RealCoord,Puzzle4TileColliderRender> (setInfoReal);
 			this.PuzzleTileSelection=new PuzzleTileSelection (this.PuzzleGameObject);
 			this.PuzzleTileSelection.Color=PuzzleTileSelection.GreenColor;
 			this.PuzzleBackgroundRender=CreateBackground (this.PuzzleTile.SetInfo,PuzzleTileRender.MaterialType.Blue,puzzle4Progress.StartSettings.LevelIndex);

@@ -52,7 +52,7 @@ namespace GameLogic
 
 		public static AchievementTable GetAchievement(this DataBase dataBase, Index1<AchievementSet> achievementIndex)
 		{
-			return dataBase.AchievementTable.Values.First(itemTable => itemTable.GetAchievementIndex() == achievementIndex);
+			return dataBase.AchievementTable.Values.First(achievementTable => achievementTable.GetAchievementIndex() == achievementIndex);
 		}
 
 		public static IEnumerable<LevelNumber> GetLevelNumberList(this AchievementTable achievementTable)

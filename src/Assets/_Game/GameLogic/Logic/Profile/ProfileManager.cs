@@ -290,8 +290,8 @@ namespace GameLogic
                     
                     // предедущий подуровень пройдет
                     var previousLevelNumber = new LevelNumber(levelNumber.Level, levelNumber.Sublevel.Plus(-1));
-                    var itemType = GetSublevelStateTypeLogic(previousLevelNumber);
-                    return itemType == SublevelStateType.Completed;
+                    var previousStateType = GetSublevelStateTypeLogic(previousLevelNumber);
+                    return previousStateType == SublevelStateType.Completed;
                 default:
                     throw new ImpossibleCaseException();
             }
